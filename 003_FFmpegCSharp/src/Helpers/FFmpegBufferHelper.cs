@@ -1,0 +1,51 @@
+using FFmpeg.AutoGen;
+using System.Text;
+
+namespace FFmpegCSharp.Helpers
+{
+    public static unsafe class FFmpegBufferHelper
+    {
+        public static string PtrToStringUTF8(byte* ptr)
+        {
+            if (ptr == null)
+            {
+                return null;
+            }
+
+            int disLenth = 0;
+            while (true)
+            {
+                byte item = ptr[disLenth];
+                if (item == default)
+                {
+                    break;
+                }
+                disLenth++;
+            }
+
+            return Encoding.UTF8.GetString(ptr, disLenth);
+        }
+
+        public static string GetFFmpegErrorMessage(int code)
+        {
+            var buffer = new byte[64];
+            fixed (byte* pBytes = buffer)
+            {
+                ffmpeg.av_strerror(code, pBytes, (ulong)buffer.Length);
+            }
+            return Encoding.UTF8.GetString(buffer)?.Trim();
+        }
+
+        public static void SelectSupportedSampleFormat(AVCodec* codec, ref AVSampleFormat sampleFormat)
+        {
+            for (AVSampleFormat* p = codec->sample_fmts; *p != AVSampleFormat.AV_SAMPLE_FMT_NONE; p++)
+            {
+                if (*p == sampleFormat)
+                {
+                    return;
+                }
+            }
+            sampleFormat = (AVSampleFormat)(*codec->sample_fmts);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using FFmpegCSharp.Codec;
+using System;
+
+namespace FFmpegCSharp.Players
+{
+    public class FFmpegPlayStreamChangedEventArgs : EventArgs
+    {
+        public FFmpegPlayStreamChangedEventArgs()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace TorlaVex.AbExperiment.ExperimentEnum
+{
+    public enum FormatABTestGroup
+    {
+        FreeA,
+        FreeB,
+    }
+}
