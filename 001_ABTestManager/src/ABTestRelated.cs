@@ -126,6 +126,7 @@ namespace ABTestManager
                 if (!model.platforms.Contains(AccountConfig.PackageChanne.ToString()))
                 {
                     roleString = ABTestAccountHelper.defaultRole;
+                    return roleString;
                 }
                 //处理用户角色权限
                 if (dict.ContainsKey("abUserRole")&& fileName.Equals(userRoleFileName))
