@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using System.ComponentModel;
 
-namespace AudioConverter.Until
+namespace TorlaVexUI
 {
     /// <summary>
     /// 用于通知属性更改<br/>
