@@ -307,6 +307,17 @@ namespace Torlavex.EvritraAdsSdk
         }
 
         /// <summary>
+        /// 广告图片点击后响应跳转
+        /// </summary>
+        /// <param name="adControl">广告控制</param>
+        public static void BindAddToView(EvritraAdControl adControl)
+        {
+            AdControl c = new AdControl();
+            adControl.GetAdControl(ref c);
+            EvritraAdsSdkWrapper.AD_BindAddToViewAPI(ref c);
+        }
+
+        /// <summary>
         /// 取消下载接口，直接删除下载文件
         /// </summary>
         public static bool DownloadCancel()
