@@ -28,6 +28,9 @@ namespace TorlaVex.AppCommon.Helpers.Impls
             }
         }
 
+        // Mono's System.Core lacks this type, and a method naming it fails there as a whole
+        private static Exception NotFound() => new InstanceNotFoundException();
+
         public TInterface Create<TInterface>()
             where TInterface : IHelper
         {
@@ -41,7 +44,7 @@ namespace TorlaVex.AppCommon.Helpers.Impls
                 return impl;
             }
 
-            throw new InstanceNotFoundException();
+            throw NotFound();
         }
 
         public TInterface Get<TInterface>()
@@ -65,7 +68,7 @@ namespace TorlaVex.AppCommon.Helpers.Impls
                 }
                 else
                 {
-                    throw new InstanceNotFoundException();
+                    throw NotFound();
                 }
             }
 
