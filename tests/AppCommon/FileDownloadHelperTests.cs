@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using TorlaVex.AppCommon.Helpers;
+using TorlaVex.AppCommon.Helpers.Impls;
+using Xunit;
+
+namespace GamesGraphicsMedia.Tests.AppCommon
+{
+    public class FileDownloadHelperTests
+    {
+        // Serves one GET on 127.0.0.1: the headers and the first half of the body, then the rest
+        // once releaseRest is set (or the connection closes unfinished when it times out); a
+        // client that has gone by then is no error.
+        private static Task Serve(TcpListener listener, byte[] body, ManualResetEventSlim releaseRest)
+        {
+            return Task.Run(() =>
+            {
+                try
+                {
+                    using (var client = listener.AcceptTcpClient())
+                    using (var stream = client.GetStream())
+                    {
+                        var reader = new StreamReader(stream, Encoding.ASCII);
+                        while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                        var head = Encoding.ASCII.GetBytes($"HTTP/1.1 200 OK\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n");
+                        stream.Write(head, 0, head.Length);
+                        stream.Write(body, 0, body.Length / 2);
+                        if (releaseRest.Wait(TimeSpan.FromSeconds(20)))
+                        {
+                            stream.Write(body, body.Length / 2, body.Length - body.Length / 2);
+                        }
+                    }
+                }
+                catch (IOException)
+                {
+                }
+            });
+        }
+
+        private static (FileDownloadHelper helper, List<FileDownloadState> states) NewHelper()
+        {
+            var helper = new FileDownloadHelper();
+            var states = new List<FileDownloadState>();
+            helper.FileDownloadStateChanged += (s, e) => { lock (states) states.Add(e.State); };
+            return (helper, states);
+        }
+
+        [Fact]
+        public async Task Start_DownloadsTheFileWithProgressAndEndsCompleted()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var body = new byte[200000];
+            new Random(1).NextBytes(body);
+            var gotProgress = new ManualResetEventSlim();
+            var server = Serve(listener, body, gotProgress);
+            var (helper, states) = NewHelper();
+            FileDownloadProgressUpdateEventArgs progress = null;
+            helper.MonitorDownloadProgress = true;
+            helper.FileDownloadProgressUpdate += (s, e) =>
+            {
+                // The first tick may come before the whole first half has been read.
+                if (e.CurSize == body.Length / 2)
+                {
+                    progress = e;
+                    gotProgress.Set();
+                }
+            };
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "file.bin");
+
+            await helper.Start($"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/file.bin", path);
+            await server;
+            listener.Stop();
+
+            Assert.Equal(new[] { FileDownloadState.Starting, FileDownloadState.Downloading, FileDownloadState.Completed }, states.ToArray());
+            Assert.Equal(body, File.ReadAllBytes(path));
+            Assert.Equal(body.Length, progress.FileSize);
+            Assert.Equal(body.Length / 2, progress.CurSize);
+            Assert.Equal(50.0, progress.Progress);
+            Directory.Delete(Path.GetDirectoryName(path), true);
+        }
+
+        [Fact]
+        public async Task Start_UnreachableUrlEndsInError()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var (helper, states) = NewHelper();
+
+            await helper.Start($"http://127.0.0.1:{port}/none", Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")));
+
+            Assert.Equal(new[] { FileDownloadState.Starting, FileDownloadState.Error }, states.ToArray());
+            Assert.NotNull(helper.LastError);
+        }
+
+        [Fact]
+        public async Task Stop_DuringTheDownloadEndsInStopped()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var body = new byte[200000];
+            var release = new ManualResetEventSlim();
+            var server = Serve(listener, body, release);
+            var (helper, states) = NewHelper();
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "file.bin");
+            var task = helper.Start($"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/file.bin", path);
+            SpinWait.SpinUntil(() => helper.DownloadedSize == body.Length / 2, TimeSpan.FromSeconds(20));
+
+            helper.Stop();
+            release.Set();
+            await task;
+            await server;
+            listener.Stop();
+
+            Assert.Equal(FileDownloadState.Stopped, helper.State);
+            Assert.Equal(new[] { FileDownloadState.Starting, FileDownloadState.Downloading, FileDownloadState.Stopping, FileDownloadState.Stopped }, states.ToArray());
+            Directory.Delete(Path.GetDirectoryName(path), true);
+        }
+    }
+}
