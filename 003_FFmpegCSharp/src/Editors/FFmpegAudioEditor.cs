@@ -2,7 +2,6 @@ using FFmpegCSharp.Codec;
 using FFmpegCSharp.Editors.Trans;
 using FFmpegCSharp.Players;
 using FFmpegCSharp.Streams;
-using FFmpegCSharp.Utils;
 using FFmpeg.AutoGen;
 using System;
 using System.Collections.Generic;

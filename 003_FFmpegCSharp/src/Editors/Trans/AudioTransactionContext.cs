@@ -1,5 +1,4 @@
 using FFmpegCSharp.Streams;
-using FFmpegCSharp.Utils;
 using FFmpeg.AutoGen;
 using System.Runtime.CompilerServices;
 

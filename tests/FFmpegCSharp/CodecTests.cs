@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FFmpeg.AutoGen;
+using FFmpegCSharp.Codec;
+using FFmpegCSharp.Helpers;
+using Xunit;
+
+namespace GamesGraphicsMedia.Tests.FFmpegCSharp
+{
+    public unsafe class CodecTests
+    {
+        private static string Tag(FFmpegAudioDecoder decoder, string key)
+        {
+            var entry = ffmpeg.av_dict_get(decoder.MetadataPtr, key, null, 0);
+            return entry == null ? null : FFmpegBufferHelper.PtrToStringUTF8(entry->value);
+        }
+
+        [Fact]
+        public void Decode_ConvertsToTheOutputFormatAndSeeks()
+        {
+            using (var folder = new AudioFolder())
+            using (var decoder = new FFmpegAudioDecoder(folder.Sine("a.wav", 4), new FFmpegAudioDecodeSettings
+            {
+                OutputSampleRate = 22050,
+                OutputChannels = 1,
+                OutputSampleFormat = AVSampleFormat.AV_SAMPLE_FMT_FLT
+            }))
+            {
+                Assert.Equal(TimeSpan.FromSeconds(4), decoder.TotalTime);
+                Assert.Equal(44100, decoder.SampleRate);
+                Assert.Equal(2, decoder.Channels);
+                Assert.Equal(22050 * 4, decoder.OutputAverageBytesPerSecond);
+
+                decoder.SeekTime(TimeSpan.FromSeconds(3));
+                Assert.Equal(TimeSpan.FromSeconds(3), decoder.CurrentTime);
+
+                var data = new FFmpegAudioData();
+                var samples = new List<float>();
+                while (decoder.ReadNextFrame(ref data))
+                {
+                    Assert.Equal(22050, data.SampleRate);
+                    for (int i = 0; i < data.Buffer.Length; i += 4)
+                    {
+                        samples.Add(BitConverter.ToSingle(data.Buffer, i));
+                    }
+                }
+
+                // The last second is left, as floats: both channels of the 0.49 tone mixed at -3 dB.
+                Assert.InRange(samples.Count, 22050 - 100, 22050 + 100);
+                Assert.InRange(samples.Max(), 0.65f, 0.72f);
+                Assert.Equal(TimeSpan.FromSeconds(4), decoder.CurrentTime);
+                Assert.False(decoder.ReadNextFrame(ref data));
+            }
+        }
+
+        [Fact]
+        public void Decode_RefusesMissingAndNonAudioFiles()
+        {
+            using (var folder = new AudioFolder())
+            {
+                Assert.Throws<FileNotFoundException>(() => new FFmpegAudioDecoder(folder.File("none.wav")));
+
+                File.WriteAllText(folder.File("text.wav"), "no audio here");
+                var error = Assert.Throws<FFmpegAudioDecodeException>(() => new FFmpegAudioDecoder(folder.File("text.wav")));
+                Assert.StartsWith("avformat_open_input calling failed", error.Message);
+            }
+        }
+
+        [Fact]
+        public void Encode_WavToMp3AndBack_KeepsSettingsAndTags()
+        {
+            using (var folder = new AudioFolder())
+            {
+                var mp3 = folder.File("a.mp3");
+                var progress = new List<double>();
+                FFmpegAudioEncoder.Encode(folder.Sine("a.wav", 4), mp3,
+                    new FFmpegAudioEncodeSettings { BitRate = 96000, Channels = 1, SampleRate = 22050 },
+                    progress.Add,
+                    new AudioInfoItem { Title = "Sine", Artist = "Tester", Collection = "Tones", Time = "2024", Genre = "Test" });
+
+                Assert.True(progress.Count > 10);
+                Assert.Equal(100, progress.Last());
+                using (var decoder = new FFmpegAudioDecoder(mp3))
+                {
+                    Assert.Equal(22050, decoder.SampleRate);
+                    Assert.Equal(1, decoder.Channels);
+                    Assert.Equal(96000, decoder.BitRate);
+                    Assert.Equal(TimeSpan.FromSeconds(4), decoder.TotalTime);
+                    Assert.Equal(new[] { "Sine", "Tester", "Tones", "2024", "Test" },
+                        new[] { "title", "artist", "album", "date", "genre" }.Select(k => Tag(decoder, k)));
+                }
+
+                var wav = folder.File("back.wav");
+                FFmpegAudioEncoder.Encode(mp3, wav, null);
+                using (var decoder = new FFmpegAudioDecoder(wav))
+                {
+                    Assert.Equal(22050, decoder.SampleRate);
+                    Assert.Equal(1, decoder.Channels);
+                    Assert.Equal(AVSampleFormat.AV_SAMPLE_FMT_S16, decoder.SampleFormat);
+                    Assert.InRange(decoder.Duration, 4000000, 4100000);
+                    Assert.Equal("Sine", Tag(decoder, "title"));
+                }
+            }
+        }
+
+        [Fact]
+        public void Encode_ToAFileWithoutAContainer_FailsAndLeavesTheDecoderOpen()
+        {
+            using (var folder = new AudioFolder())
+            using (var decoder = new FFmpegAudioDecoder(folder.Sine("a.wav", 1)))
+            {
+                var error = Assert.Throws<FFmpegAudioEncodeException>(() =>
+                    FFmpegAudioEncoder.Encode(decoder, null, folder.File("a.unknown")));
+                Assert.StartsWith("avformat_alloc_output_context2 calling failed", error.Message);
+
+                var data = new FFmpegAudioData();
+                Assert.True(decoder.ReadNextFrame(ref data));
+            }
+        }
+    }
+}
