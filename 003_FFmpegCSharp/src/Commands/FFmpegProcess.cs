@@ -193,11 +193,17 @@ namespace FFmpegCSharp.Commands {
                                 sbuilder.Append(c);
                             }
                         }
+
+                        // The overwrite prompt ends no line and waits for its answer, so it is
+                        // handled as soon as it arrives.
+                        if (sbuilder.ToString().Contains("[y/N]")) {
+                            ProcessOutputLine(sbuilder.ToString().Trim());
+                            sbuilder.Clear();
+                        }
                     }
                 }
 
-                // Flushes any text left after the last separator, such as a prompt with no
-                // trailing newline, before the process is released.
+                // Flushes any text left after the last separator before the process is released.
                 if (sbuilder.Length > 0) {
                     ProcessOutputLine(sbuilder.ToString().Trim());
                     sbuilder.Clear();

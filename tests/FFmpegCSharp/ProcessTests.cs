@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using FFmpegCSharp.Codec;
+using FFmpegCSharp.Commands;
+using Xunit;
+
+namespace GamesGraphicsMedia.Tests.FFmpegCSharp
+{
+    public class ProcessTests
+    {
+        public ProcessTests()
+        {
+            FFmpegProcessUtils.FFmpegPath = "/usr/bin/ffmpeg";
+        }
+
+        [Fact]
+        public async Task ConvertAsync_ConvertsWithProgressAndOverwritesWhenAsked()
+        {
+            using (var folder = new AudioFolder())
+            {
+                var wav = folder.Sine("a.wav", 4);
+                var mp3 = folder.File("a.mp3");
+                var progress = new ConcurrentQueue<double>();
+
+                await FFmpegProcessUtils.ConvertAsync(b => b.Input(wav).SetSampleRate(22050).SetChannels(1).SetBitrate(64).Output(mp3),
+                    progress.Enqueue);
+
+                // The last lines can still be read after the process has exited.
+                Assert.True(SpinWait.SpinUntil(() => progress.Contains(100), TimeSpan.FromSeconds(10)));
+                using (var decoder = new FFmpegAudioDecoder(mp3))
+                {
+                    Assert.Equal(22050, decoder.SampleRate);
+                    Assert.Equal(1, decoder.Channels);
+                    Assert.Equal(64000, decoder.BitRate);
+                }
+
+                int asked = 0;
+                var overwrite = FFmpegProcessUtils.ConvertAsync(b => b.Input(wav).Output(mp3), null, null,
+                    () => { Interlocked.Increment(ref asked); return true; });
+
+                // Unanswered, the prompt would keep the process waiting.
+                Assert.True(overwrite.Wait(TimeSpan.FromSeconds(30)));
+                Assert.Equal(1, asked);
+                using (var decoder = new FFmpegAudioDecoder(mp3))
+                {
+                    Assert.Equal(44100, decoder.SampleRate);
+                }
+            }
+        }
+
+        [Fact]
+        public async Task ConvertAsync_ReportsAFailedConversion()
+        {
+            using (var folder = new AudioFolder())
+            {
+                var errors = new ConcurrentQueue<Exception>();
+                await FFmpegProcessUtils.ConvertAsync(b => b.Input(folder.Sine("a.wav", 1)).SetSampleRate(12345).AutoOverwrite().Output(folder.File("a.mp3")),
+                    null, errors.Enqueue);
+
+                Assert.True(SpinWait.SpinUntil(() => !errors.IsEmpty, TimeSpan.FromSeconds(10)));
+                errors.TryPeek(out var error);
+                Assert.IsType<FFmpegProcessException>(error);
+                Assert.Equal("Conversion failed!", error.Message);
+            }
+        }
+
+        [Fact]
+        public void CommandBuilder_BuildsInputsArgumentsAndConcatFilter()
+        {
+            var command = new FFmpegCommandBuilder()
+                .Input("a.wav").Input("b.wav")
+                .SetBitrate(128).AutoOverwrite()
+                .Concat(StreamType.Audio)
+                .Output("out.mp3")
+                .BuildCommand();
+
+            Assert.Equal(@"-i ""a.wav"" -i ""b.wav"" -b:a ""128k"" -y -filter_complex ""[0:a][1:a]concat=n=2:v=0:a=1[out]"" -map ""[out]"" ""out.mp3""", command);
+            Assert.Throws<FileNotFoundException>(() => new FFmpegCommandBuilder().Output("out.mp3").BuildCommand());
+        }
+    }
+}
