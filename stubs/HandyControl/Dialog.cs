@@ -52,6 +52,28 @@ namespace HandyControl.Controls
 
         public void Close() => _container?.Children.Remove(this);
 
+        /// <summary>
+        /// An instance method, so that callers need no using of the extension namespace.
+        /// </summary>
+        public Task<TResult> GetResultAsync<TResult>()
+        {
+            var completion = new TaskCompletionSource<TResult>();
+            if (ViewModel is IDialogResultable<TResult> viewModel)
+            {
+                viewModel.CloseAction = () =>
+                {
+                    Close();
+                    completion.TrySetResult(viewModel.Result);
+                };
+            }
+            else
+            {
+                Close();
+                completion.TrySetResult(default(TResult));
+            }
+            return completion.Task;
+        }
+
         internal object ViewModel => (Content as FrameworkElement)?.DataContext;
     }
 }
@@ -87,25 +109,6 @@ namespace HandyControl.Tools.Extension
                 configure(viewModel);
             }
             return dialog;
-        }
-
-        public static Task<TResult> GetResultAsync<TResult>(this Dialog dialog)
-        {
-            var completion = new TaskCompletionSource<TResult>();
-            if (dialog.ViewModel is IDialogResultable<TResult> viewModel)
-            {
-                viewModel.CloseAction = () =>
-                {
-                    dialog.Close();
-                    completion.TrySetResult(viewModel.Result);
-                };
-            }
-            else
-            {
-                dialog.Close();
-                completion.TrySetResult(default(TResult));
-            }
-            return completion.Task;
         }
     }
 }

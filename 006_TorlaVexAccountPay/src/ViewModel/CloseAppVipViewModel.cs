@@ -56,7 +56,7 @@ namespace TorlaVex.AccountPay.ViewModel
         /// <summary>
         /// 软件退出
         /// </summary>
-        public string Source { get; set; } = "软件退出";
+        public override string Source { get; set; } = "软件退出";
         public CloseAppVipViewModel()
         {
             CloseCommand = new RelayCommand<Window>(CloseMethod);

@@ -32,7 +32,7 @@ namespace TorlaVex.AccountPay.ViewModel
         /// <summary>
         /// app关闭挽留
         /// </summary>
-        public string Source { get; set; } = "app关闭挽留";
+        public override string Source { get; set; } = "app关闭挽留";
         public CloseMainViewModel()
         {
             CloseCommand = new RelayCommand<Window>(CloseMethod);

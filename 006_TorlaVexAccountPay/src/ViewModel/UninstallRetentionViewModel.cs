@@ -8,6 +8,7 @@ using GalaSoft.MvvmLight.Command;
 using Torlavex.AppBase;
 using Torlavex.Models.App;
 using Torlavex.UI.Mvvm;
+using TorlaVexUI;
 using TorlaVex.AnalysisReport;
 using System;
 using System.Linq;
@@ -27,7 +28,7 @@ namespace TorlaVex.AccountPay.ViewModel
         /// <summary>
         /// 应用场景
         /// </summary>
-        public string Source { get; set; } = "卸载挽留";
+        public override string Source { get; set; } = "卸载挽留";
         public UninstallRetentionViewModel()
         {
             ConfirmCommand = new RelayCommand<System.Windows.Window>(ConfirmMethod);
