@@ -5,7 +5,7 @@
  * address (the QR code's content); every order is answered unpaid, since nothing here can take a
  * payment, so no order ever makes a user VIP.
  */
-using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,7 +32,7 @@ namespace TorlaVex.Services
         /// </summary>
         public static GoodsInfo[] GetGoods(IEnumerable<string> ids)
         {
-            var goods = JsonConvert.DeserializeObject<GoodsInfo[]>(GoodsJson.Value);
+            var goods = JObject.Parse(GoodsJson.Value)["Goods"].ToObject<GoodsInfo[]>();
             return ids.Select(id => goods.FirstOrDefault(g => g.Id == id)).Where(g => g != null).ToArray();
         }
 
