@@ -56,7 +56,13 @@ namespace Torlavex.AppBase
 
         public async Task LogoutAsync()
         {
-            await Task.Run(() => File.Delete(TokenPath));
+            await Task.Run(() =>
+            {
+                if (File.Exists(TokenPath))
+                {
+                    File.Delete(TokenPath);
+                }
+            });
             SetUser(SignInService.Tourist(DeviceId), LoginState.LoggedOut);
         }
 
