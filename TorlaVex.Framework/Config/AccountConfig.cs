@@ -12,7 +12,7 @@ namespace TorlaVex.Config
         /// <summary>
         /// 当前用户的应用数据目录，以目录分隔符结尾 eg:"C:\Users\[用户]\AppData\Roaming\TorlaVex\AudioClips\"
         /// </summary>
-        public static string AppDataPath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TorlaVex", "AudioClips") + Path.DirectorySeparatorChar;
+        public static string AppDataPath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), PackageName) + Path.DirectorySeparatorChar;
 
         /// <summary>
         /// 安装包的发布渠道，默认官网渠道（不赠送免费次数）
