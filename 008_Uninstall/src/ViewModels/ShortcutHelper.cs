@@ -5,7 +5,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using Uninstall.Utils;
+using TorlaVex.AppCommon.Helpers.Impls;
 
 namespace Uninstall.ViewModels
 {
@@ -33,7 +33,7 @@ namespace Uninstall.ViewModels
                 foreach (string desktop in desktops)
                 {
                     string shortcutPath = Path.Combine(desktop, shortcutName);
-                    FileHelper.TryDeleteFile(shortcutPath);
+                    new FileHelper().TryDeleteFile(shortcutPath);
                 }
                 // True does not mean a file was deleted, because TryDeleteFile's results are
                 // ignored; a null name throws at EndsWith and gives false.
@@ -74,7 +74,7 @@ namespace Uninstall.ViewModels
                 foreach (string shortcutDir in shortcutParentDirs)
                 {
                     string shortcutPath = Path.Combine(shortcutDir, shortcutName);
-                    FileHelper.TryDeleteFile(shortcutPath);
+                    new FileHelper().TryDeleteFile(shortcutPath);
                 }
                 return true;
             }

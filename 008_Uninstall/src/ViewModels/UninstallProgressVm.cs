@@ -13,7 +13,6 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Torlavex.Models.App;
-using Torlavex.Models.Communication;
 using TorlaVex.Config;
 using TorlaVexUI;
 using Uninstall.Utils;
@@ -378,7 +377,7 @@ namespace Uninstall.ViewModels
             }
         }
 
-        public async void Uninstall()
+        private static void CountUninstallTimes()
         {
             #region 统计卸载量
             // The counter is a string under a per-channel value name in UninstallRegPath, so "4"
@@ -399,6 +398,11 @@ namespace Uninstall.ViewModels
             {
             }
             #endregion
+        }
+
+        public async void Uninstall()
+        {
+            CountUninstallTimes();
             
             // Set first, so MainWindow refuses to close from here on; the progress page is the
             // first item flagged IsUninstallProgressPage.
