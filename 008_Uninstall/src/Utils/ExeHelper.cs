@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using CurrentApp = TorlaVex.AppCommon.AppInfo;
 
 namespace Uninstall.Utils
@@ -40,7 +41,8 @@ namespace Uninstall.Utils
                 {
                     File.Copy(file, Path.Combine(tempDir, Path.GetFileName(file)));
                 }
-                string arguments = string.Join(" ", args.Select(a => $"\"{a}\""));
+                // 引号前的反斜杠需成对，如目录参数 "C:\App\\"
+                string arguments = string.Join(" ", args.Select(a => $"\"{Regex.Replace(a, @"(\\+)$", "$1$1")}\""));
                 return ProcessHelper.TryRun(Path.Combine(tempDir, CurrentApp.Current.ExeName), arguments, false);
             }
             catch

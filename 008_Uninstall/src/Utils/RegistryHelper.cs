@@ -1,10 +1,11 @@
 /*
- * Reads the installed product's entry under the Windows uninstall key and rewrites values of an
- * existing key.
+ * Reads the installed product's entry under the Windows uninstall key, rewrites values of an
+ * existing key, and counts the uninstalls per channel.
  */
 using System;
 using System.Collections.Generic;
 using Microsoft.Win32;
+using TorlaVex.Config;
 using Uninstall.Configs;
 using Uninstall.Models;
 
@@ -73,6 +74,32 @@ namespace Uninstall.Utils
             {
                 return false;
             }
+        }
+
+        /// <summary>
+        /// 统计卸载量（卸载开始时调用）
+        /// </summary>
+        public static void CountUninstallTimes()
+        {
+            #region 统计卸载量
+            // The counter is a string under a per-channel value name in UninstallRegPath, so "4"
+            // becomes "5". A missing value counts from "0", and an unparsable one is left alone.
+            // Any exception is swallowed so the count never stops removal.
+            try
+            {
+                string AppRegPath = AccountConfig.UninstallRegPath;
+                string key = $"{AccountConfig.PackageChanne}_UninstallTimes";
+                string times = (string)Registry.GetValue(AppRegPath, key, "0");
+                if (int.TryParse(times, out int time))
+                {
+                    time++;
+                    Registry.SetValue(AppRegPath, key, time.ToString());
+                }
+            }
+            catch (Exception)
+            {
+            }
+            #endregion
         }
     }
 }

@@ -377,32 +377,9 @@ namespace Uninstall.ViewModels
             }
         }
 
-        private static void CountUninstallTimes()
-        {
-            #region 统计卸载量
-            // The counter is a string under a per-channel value name in UninstallRegPath, so "4"
-            // becomes "5". A missing value counts from "0", and an unparsable one is left alone.
-            // Any exception is swallowed so the count never stops removal.
-            try
-            {
-                string AppRegPath = AccountConfig.UninstallRegPath;
-                string key = $"{AccountConfig.PackageChanne}_UninstallTimes";
-                string times = (string)Registry.GetValue(AppRegPath, key, "0");
-                if (int.TryParse(times, out int time))
-                {
-                    time++;
-                    Registry.SetValue(AppRegPath, key, time.ToString());
-                }
-            }
-            catch (Exception)
-            {
-            }
-            #endregion
-        }
-
         public async void Uninstall()
         {
-            CountUninstallTimes();
+            RegistryHelper.CountUninstallTimes();
             
             // Set first, so MainWindow refuses to close from here on; the progress page is the
             // first item flagged IsUninstallProgressPage.
