@@ -3,6 +3,7 @@
  * count, the last exception, and a State whose changes are announced to views.
  */
 using System;
+using TorlaVex.Tool.Enums;
 using TorlaVexUI;
 
 namespace AudioConverter.Until

@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using TorlaVex.Tool.Enums;
 
 namespace AudioConverter.Until
 {

@@ -706,6 +706,7 @@ namespace AudioConverter.ViewModel
             }
 
             settings.OutPutExtension = SelectedExportTypeItem.Desc.ToLower();
+            settings.BiliM4sToFormat = SelectedExportTypeItem.BiliM4sToFormat;
 
             if (SelectCurrentTooType.ToolType == ToolTypeEnum.AudioSegmentation)
             {
