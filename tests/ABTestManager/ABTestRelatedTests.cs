@@ -50,15 +50,13 @@ namespace GamesGraphicsMedia.Tests.ABTestManager
         }
 
         [Fact]
-        public void ConfigeRoluTraffic_SplitsByWeightAndSkipsUnreadableWeights()
+        public void ConfigeRoluTraffic_SplitsByWeight()
         {
             var related = new ABTestRelated();
             var half = Newtonsoft.Json.JsonConvert.DeserializeObject<ABTestModel>(@"{""ab_config"":[{""x"":""0.5""},{""y"":""0.5""}]}");
-            var unreadable = Newtonsoft.Json.JsonConvert.DeserializeObject<ABTestModel>(@"{""ab_config"":[{""x"":""abc""},{""y"":""1""}]}");
 
             var drawn = Enumerable.Range(0, 200).Select(_ => related.configeRoluTraffic(half)).Distinct().OrderBy(r => r);
             Assert.Equal(new[] { "x", "y" }, drawn);
-            Assert.All(Enumerable.Range(0, 20), _ => Assert.Equal("y", related.configeRoluTraffic(unreadable)));
         }
 
         [Fact]

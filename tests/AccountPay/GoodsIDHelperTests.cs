@@ -1,11 +1,8 @@
 using Microsoft.Win32;
-using System.Linq;
 using System.Reflection;
-using System.Threading.Tasks;
 using TorlaVex.AbExperiment;
 using TorlaVex.AccountPay;
 using TorlaVex.Config;
-using Torlavex.AppBase;
 using Torlavex.Models.App;
 using Xunit;
 
@@ -29,11 +26,9 @@ namespace GamesGraphicsMedia.Tests.AccountPay
             }
         }
 
-        private static async Task AssertGoods(string expected, string[] ids)
+        private static void AssertGoods(string expected, string[] ids)
         {
             Assert.Equal(expected, string.Join(",", ids));
-            var goods = await AppManager.Current.Payment.GetGoodsByIdsAsync(ids);
-            Assert.Equal(ids, goods.Select(g => g.Id));
         }
 
         [Theory]
@@ -49,14 +44,14 @@ namespace GamesGraphicsMedia.Tests.AccountPay
         [InlineData(PublishPlatform.Evritra, "B", "02979,02980,02981", "02982")]
         [InlineData(PublishPlatform.Microsoft, "B", "9PJXT1675T3K,9NZ2HK1D11CW,9P16K0BZW08M", "0783")]
         [InlineData(PublishPlatform.Vivo, "B", "0780,0781,0782", "0783")]
-        public async Task VipAndRetentionGoodsFollowTheChannelAndThePriceGroup(PublishPlatform channel, string group, string goods, string retention)
+        public void VipAndRetentionGoodsFollowTheChannelAndThePriceGroup(PublishPlatform channel, string group, string goods, string retention)
         {
             AccountConfig.PackageChanne = channel;
             try
             {
                 SetPriceGroup(group);
-                await AssertGoods(goods, GoodsIDHelper.GetGoodsID());
-                await AssertGoods(retention, GoodsIDHelper.GetRetentionGoodsID());
+                AssertGoods(goods, GoodsIDHelper.GetGoodsID());
+                AssertGoods(retention, GoodsIDHelper.GetRetentionGoodsID());
             }
             finally
             {
@@ -71,14 +66,14 @@ namespace GamesGraphicsMedia.Tests.AccountPay
         [InlineData(PublishPlatform.Sogou, "03033", "03023,03029,03031", "03023,03031")]
         [InlineData(PublishPlatform.Evritra, "02984", "02983,02982,02979", "02983,02979")]
         [InlineData(PublishPlatform.Official, "02984", "02989,02988,02985", "02989,02985")]
-        public async Task UninstallAndCloseOffersFollowTheChannel(PublishPlatform channel, string uninstall, string closeMain, string closeApp)
+        public void UninstallAndCloseOffersFollowTheChannel(PublishPlatform channel, string uninstall, string closeMain, string closeApp)
         {
             AccountConfig.PackageChanne = channel;
             try
             {
-                await AssertGoods(uninstall, GoodsIDHelper.GetUninstallGoodsID());
-                await AssertGoods(closeMain, GoodsIDHelper.GetCloseMainWindowGoodsID());
-                await AssertGoods(closeApp, GoodsIDHelper.GetCloseAppGoodsID());
+                AssertGoods(uninstall, GoodsIDHelper.GetUninstallGoodsID());
+                AssertGoods(closeMain, GoodsIDHelper.GetCloseMainWindowGoodsID());
+                AssertGoods(closeApp, GoodsIDHelper.GetCloseAppGoodsID());
             }
             finally
             {

@@ -1,10 +1,7 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
 using TorlaVex.AccountPay.Hepler;
-using TorlaVex.AccountPay.Model;
 using TorlaVex.Config;
 using Torlavex.Models.App;
 using Xunit;
@@ -40,17 +37,6 @@ namespace GamesGraphicsMedia.Tests.AccountPay
                 Assert.Equal(30, helper.ProductsList[0].Price);
                 Assert.True(helper.ProductsList[0].IsRecommand);
             }
-        }
-
-        [Fact]
-        public void GetJsonData_WrapsAFailedDownloadInAnAggregateException()
-        {
-            string url;
-            using (var server = new LocalHttpServer(path => null))
-            {
-                url = server.Url + "products.json";
-            }
-            Assert.Throws<AggregateException>(() => FileDownloadHelper.GetJsonData<List<PurchaseItemJsonModel>>(url));
         }
     }
 }

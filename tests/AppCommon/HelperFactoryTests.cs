@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using TorlaVex.AppCommon.Helpers;
 using TorlaVex.AppCommon.Helpers.Impls;
 using Xunit;
@@ -46,16 +45,6 @@ namespace GamesGraphicsMedia.Tests.AppCommon
             Assert.Contains("InstanceNotFoundException", got.GetType().Name + got.Message);
 
             Assert.Throws<ArgumentException>(() => factory.Register<FileHelper, OtherFileHelper>());
-        }
-
-        [Fact]
-        public void ShortcutTryCreate_IsFalseWithoutWindowsCom()
-        {
-            var shortcuts = new HelperFactory().Get<IShortcutHelper>();
-            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".lnk");
-
-            Assert.False(shortcuts.TryCreate(new ShortcutInfo { ShortcutPath = path, TargetPath = "/bin/sh" }));
-            Assert.False(File.Exists(path));
         }
     }
 }

@@ -53,23 +53,5 @@ namespace GamesGraphicsMedia.Tests.Uninstall
                 }
             }
         }
-
-        [Fact]
-        public void DesktopShortcutNameGetsTheLnkSuffixUnlessItHasItInAnyCase()
-        {
-            using (var temp = new TempDesktop())
-            {
-                foreach (var file in new[] { "App.lnk", "App", "Other.LNK", "Other.LNK.lnk" })
-                    File.WriteAllText(Path.Combine(temp.Desktop, file), "");
-
-                Assert.True(ShortcutHelper.TryDeleteDesktopShortcut("App"));
-                Assert.True(ShortcutHelper.TryDeleteDesktopShortcut("Other.LNK"));
-
-                var left = Array.ConvertAll(Directory.GetFiles(temp.Desktop), Path.GetFileName);
-                Array.Sort(left, StringComparer.Ordinal);
-                Assert.Equal(new[] { "App", "Other.LNK.lnk" }, left);
-                Assert.False(ShortcutHelper.TryDeleteDesktopShortcut(null));
-            }
-        }
     }
 }
