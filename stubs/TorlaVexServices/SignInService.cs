@@ -4,6 +4,7 @@
  * tourist, a login gets a logged-in non-VIP user with a token, and that token gives the same user
  * back (auto-login, refresh). Nothing here can make a user VIP.
  */
+using System.Text.RegularExpressions;
 using Torlavex.Models.App;
 
 namespace TorlaVex.Services
@@ -23,11 +24,12 @@ namespace TorlaVex.Services
         }
 
         /// <summary>
-        /// The user a token was issued to, or null for a token this server never issued.
+        /// The user a token was issued to, or null for a token this server never issued (devices have
+        /// ids of 16 hex digits).
         /// </summary>
         public static User GetUser(string token)
         {
-            if (string.IsNullOrEmpty(token) || !token.StartsWith(TokenPrefix) || token.Length == TokenPrefix.Length)
+            if (token == null || !Regex.IsMatch(token, "^" + TokenPrefix + "[0-9a-f]{16}$"))
             {
                 return null;
             }
