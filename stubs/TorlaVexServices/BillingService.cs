@@ -59,7 +59,8 @@ namespace TorlaVex.Services
             {
                 Orders[id] = created;
             }
-            return created;
+            // The caller gets a copy: nothing it does to it changes the recorded order.
+            return JObject.FromObject(created).ToObject<OrderInfo>();
         }
 
         /// <summary>
