@@ -13,6 +13,8 @@ namespace Torlavex.AppBase
     /// </summary>
     public class PaymentManager
     {
+        private static readonly TimeSpan PaidCheckInterval = TimeSpan.FromSeconds(3);
+
         internal PaymentManager()
         {
         }
@@ -28,12 +30,46 @@ namespace Torlavex.AppBase
         /// <summary>
         /// 为当前用户下扫码支付订单，返回订单和支付二维码
         /// </summary>
-        /// <param name="owner">下单的窗口</param>
+        /// <param name="owner">下单的窗口：打开期间查询订单，支付后更新用户并关闭它</param>
         public async Task<QrcodeOrder> CreateQrcodeOrderAsync(OrderInfo order, Window owner)
         {
             var user = AppManager.Current.Account.User;
             var created = await Task.Run(() => BillingService.CreateOrder(order, user));
+            if (owner != null)
+            {
+                CloseWhenPaid(created.Id, owner);
+            }
             return new QrcodeOrder(created, QrcodeHelper.CreateQrcode(created.PayUrl));
+        }
+
+        /// <summary>
+        /// 窗口打开期间每隔几秒查询订单，支付后更新当前用户并关闭窗口
+        /// </summary>
+        private async void CloseWhenPaid(string orderId, Window owner)
+        {
+            bool open = true;
+            owner.Closed += (sender, e) => open = false;
+            if (await WaitForPaymentAsync(orderId, () => open) && open)
+            {
+                owner.Close();
+            }
+        }
+
+        /// <summary>
+        /// isOpen 为真期间每隔几秒查询订单是否已支付；支付后更新当前用户并返回 true，isOpen 为假时返回 false
+        /// </summary>
+        public async Task<bool> WaitForPaymentAsync(string orderId, Func<bool> isOpen)
+        {
+            while (isOpen())
+            {
+                if (await Task.Run(() => BillingService.IsPaid(orderId)))
+                {
+                    await AppManager.Current.Account.TryUpdateUserAsync();
+                    return true;
+                }
+                await Task.Delay(PaidCheckInterval);
+            }
+            return false;
         }
 
         /// <summary>
