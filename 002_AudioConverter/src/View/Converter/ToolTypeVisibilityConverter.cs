@@ -1,5 +1,6 @@
 /*
- * Shows a tool's own controls only while that tool (the converter parameter) is selected.
+ * Shows a tool's own controls only while that tool (the converter parameter, or one of the tool
+ * names in a comma-separated parameter) is selected.
  */
 using System;
 using System.Windows;
@@ -14,7 +15,7 @@ namespace AudioConverter.View.Converter
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return Equals(value, parameter) ? Visibility.Visible : Visibility.Collapsed;
+            return Equals(value, parameter) || parameter is string tools && Array.IndexOf(tools.Split(','), value?.ToString()) >= 0 ? Visibility.Visible : Visibility.Collapsed;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
