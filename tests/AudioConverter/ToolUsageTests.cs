@@ -74,6 +74,24 @@ namespace GamesGraphicsMedia.Tests.AudioConverter
         }
 
         [Fact]
+        public async Task ConvertAll_SourcesSharingANameGiveAsManyFiles()
+        {
+            using (var folder = new AudioFolder())
+            {
+                var models = new[] { ".wav", ".flac", ".ogg", ".m4a" }.Select(extension =>
+                {
+                    var source = folder.File("x" + extension);
+                    Process.Start("/usr/bin/ffmpeg", $"-v error -f lavfi -i sine=d=1 \"{source}\"").WaitForExit();
+                    return Add(ToolTypeEnum.AudioCovertFormat, source);
+                }).ToList();
+                var results = await Task.WhenAll(models.Select(model => Run(ToolTypeEnum.AudioCovertFormat, model, new SaveSettings { OutPutExtension = ".mp3", BitRate = 128000 })));
+
+                Assert.All(results, Assert.True);
+                Assert.Equal(4, Directory.GetFiles(folder.Path, "x*.mp3").Length);
+            }
+        }
+
+        [Fact]
         public async Task Segmentation_KeepsTheChosenRangeBesideTheSource()
         {
             using (var folder = new AudioFolder())

@@ -1,8 +1,8 @@
 /*
  * Common ground of the tools. Work runs on a worker thread; several tasks are processed one after
  * the other. The output is named from the source, with the chosen extension (the source's when none
- * is chosen), in the task's output folder; a name already taken gets " (1)", " (2)", ... so that no
- * file, the source included, is overwritten.
+ * is chosen), in the task's output folder; a name already taken, by a file or by another task, gets
+ * " (1)", " (2)", ... so that no file, the source included, is overwritten.
  */
 using AudioConverter.Model;
 using FFmpegCSharp.Codec;
@@ -19,6 +19,8 @@ namespace AudioConverter.Interface
     /// </summary>
     public abstract class ToolUsageBase : IToolUsage
     {
+        private static readonly HashSet<string> s_claimedFileNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
         public virtual Task<bool> StartProcess(AudioProcessTaskModel model, SaveSettings settings)
         {
             return Task.Run(() => Process(model, settings));
@@ -43,9 +45,12 @@ namespace AudioConverter.Interface
             string name = Path.GetFileNameWithoutExtension(model.SourceFilePath);
             extension = extension ?? Path.GetExtension(model.SourceFilePath);
             string fileName = Path.Combine(model.OutPutPath, name + extension);
-            for (int i = 1; File.Exists(fileName); i++)
+            lock (s_claimedFileNames)
             {
-                fileName = Path.Combine(model.OutPutPath, $"{name} ({i}){extension}");
+                for (int i = 1; File.Exists(fileName) || !s_claimedFileNames.Add(fileName); i++)
+                {
+                    fileName = Path.Combine(model.OutPutPath, $"{name} ({i}){extension}");
+                }
             }
             return fileName;
         }
