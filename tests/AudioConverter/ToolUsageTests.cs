@@ -188,7 +188,7 @@ namespace GamesGraphicsMedia.Tests.AudioConverter
             using (var folder = new AudioFolder())
             {
                 var srt = folder.File("song.srt");
-                File.WriteAllText(srt, "1\n00:00:01,000 --> 00:00:02,500\nHello world\n\n2\n00:01:03,250 --> 00:01:04,000\nSecond line\n");
+                File.WriteAllText(srt, "1\n00:00:01,000 --> 00:00:02,500\nHello <i>world</i>\n\n2\n00:01:03,250 --> 00:01:04,000\n<font size=\"20\"><b>Second</b> line</font>\n");
                 var model = Add(ToolTypeEnum.Lyric, srt);
                 Assert.True(await Run(ToolTypeEnum.Lyric, model, new SaveSettings { OutPutExtension = ".mp3" }));
 

@@ -1,5 +1,6 @@
 /*
- * Lyric: turns a subtitle file into LRC lyrics with the ffmpeg command line.
+ * Lyric: turns a subtitle file into LRC lyrics with the ffmpeg command line, as plain text (the
+ * text encoder drops the subtitles' styling markup).
  */
 using AudioConverter.Model;
 
@@ -13,7 +14,7 @@ namespace AudioConverter.Interface
         protected override bool Process(AudioProcessTaskModel model, SaveSettings settings)
         {
             string outputFileName = GetOutputFileName(model, ".lrc");
-            return RunFFmpeg(builder => builder.Input(model.SourceFilePath).Output(outputFileName), outputFileName);
+            return RunFFmpeg(builder => builder.Input(model.SourceFilePath).SetArg("-c:s", "text").Output(outputFileName), outputFileName);
         }
     }
 }
