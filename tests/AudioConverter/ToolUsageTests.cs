@@ -74,6 +74,24 @@ namespace GamesGraphicsMedia.Tests.AudioConverter
         }
 
         [Fact]
+        public async Task ConvertAll_SourcesSharingANameGiveAsManyFiles()
+        {
+            using (var folder = new AudioFolder())
+            {
+                var models = new[] { ".wav", ".flac", ".ogg", ".m4a" }.Select(extension =>
+                {
+                    var source = folder.File("x" + extension);
+                    Process.Start("/usr/bin/ffmpeg", $"-v error -f lavfi -i sine=d=1 \"{source}\"").WaitForExit();
+                    return Add(ToolTypeEnum.AudioCovertFormat, source);
+                }).ToList();
+                var results = await Task.WhenAll(models.Select(model => Run(ToolTypeEnum.AudioCovertFormat, model, new SaveSettings { OutPutExtension = ".mp3", BitRate = 128000 })));
+
+                Assert.All(results, Assert.True);
+                Assert.Equal(4, Directory.GetFiles(folder.Path, "x*.mp3").Length);
+            }
+        }
+
+        [Fact]
         public async Task Segmentation_KeepsTheChosenRangeBesideTheSource()
         {
             using (var folder = new AudioFolder())
@@ -170,7 +188,7 @@ namespace GamesGraphicsMedia.Tests.AudioConverter
             using (var folder = new AudioFolder())
             {
                 var srt = folder.File("song.srt");
-                File.WriteAllText(srt, "1\n00:00:01,000 --> 00:00:02,500\nHello world\n\n2\n00:01:03,250 --> 00:01:04,000\nSecond line\n");
+                File.WriteAllText(srt, "1\n00:00:01,000 --> 00:00:02,500\nHello <i>world</i>\n\n2\n00:01:03,250 --> 00:01:04,000\n<font size=\"20\"><b>Second</b> line</font>\n");
                 var model = Add(ToolTypeEnum.Lyric, srt);
                 Assert.True(await Run(ToolTypeEnum.Lyric, model, new SaveSettings { OutPutExtension = ".mp3" }));
 
