@@ -68,7 +68,8 @@ namespace GamesGraphicsMedia.Tests.AudioConverter
                     Assert.Equal(22050, decoder.SampleRate);
                     Assert.Equal(1, decoder.Channels);
                     Assert.Equal(96000, decoder.BitRate);
-                    Assert.Equal(TimeSpan.FromSeconds(3), decoder.TotalTime);
+                    // The MP3's container adds the encoder's delay and padding.
+                    Assert.InRange(decoder.TotalTime.TotalSeconds, 3, 3.1);
                 }
             }
         }
@@ -118,7 +119,8 @@ namespace GamesGraphicsMedia.Tests.AudioConverter
                 using (var decoder = Open(folder.File("song.mp3")))
                 {
                     Assert.Equal(64000, decoder.BitRate);
-                    Assert.Equal(TimeSpan.FromSeconds(2), decoder.TotalTime);
+                    // The MP3's container adds the encoder's delay and padding.
+                    Assert.InRange(decoder.TotalTime.TotalSeconds, 2, 2.1);
                 }
             }
         }
@@ -135,7 +137,8 @@ namespace GamesGraphicsMedia.Tests.AudioConverter
 
                 using (var decoder = Open(folder.File("clip.mp3")))
                 {
-                    Assert.Equal(TimeSpan.FromSeconds(2), decoder.TotalTime);
+                    // The MP3's container adds the encoder's delay and padding.
+                    Assert.InRange(decoder.TotalTime.TotalSeconds, 2, 2.1);
                 }
             }
         }

@@ -63,9 +63,9 @@ namespace FFmpegCSharp.Codec
         /// </summary>
         public long Duration => _formatContext == null ? 0 : _formatContext->duration;
         /// <summary>
-        /// Integer division drops the fractional part, so a duration of 9,800,000 gives 9 seconds.
+        /// The exact duration, e.g. 9,800,000 gives 9.8 seconds.
         /// </summary>
-        public TimeSpan TotalTime => TimeSpan.FromSeconds((long)(Duration / ffmpeg.AV_TIME_BASE));
+        public TimeSpan TotalTime => TimeSpan.FromTicks(Duration * TimeSpan.TicksPerSecond / ffmpeg.AV_TIME_BASE);
 
         public TimeSpan CurrentTime
         {
@@ -74,10 +74,10 @@ namespace FFmpegCSharp.Codec
         }
 
         /// <summary>
-        /// Built on the same whole-second value, e.g. 9 s at 176,400 bytes per second gives
-        /// 1,587,600 bytes.
+        /// The duration in whole output blocks, e.g. 9.8 s at 44,100 Hz and 4 bytes a block gives
+        /// 1,728,720 bytes.
         /// </summary>
-        public long BytesLength => (long)(Duration / ffmpeg.AV_TIME_BASE) * OutputAverageBytesPerSecond;
+        public long BytesLength => Duration * OutputSampleRate / ffmpeg.AV_TIME_BASE * OutputBlockAlign;
         /// <summary>
         /// These input properties read the codec context directly, so they need a successful Init.
         /// </summary>

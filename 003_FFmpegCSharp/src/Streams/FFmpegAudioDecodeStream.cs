@@ -113,6 +113,8 @@ namespace FFmpegCSharp.Streams
                     {
                         if (!_decoder.ReadNextFrame(ref _audioFrame))
                         {
+                            // The audio can end before the container's duration: the stream is at its end.
+                            SetPositionNotSeek(Length);
                             break;
                         }
 
