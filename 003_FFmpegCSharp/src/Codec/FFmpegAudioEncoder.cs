@@ -232,6 +232,7 @@ namespace FFmpegCSharp.Codec
                     ctx.outputFrame->nb_samples);
                 if (ret >= 0)
                 {
+                    ctx.outputFrame->nb_samples = ret;
                     _WriteFrameCore(ctx, false);
                 }
             }
