@@ -27,6 +27,7 @@ namespace FFmpeg.AutoGen
         [FieldOffset(16)] public AVOutputFormat* oformat;
         [FieldOffset(32)] public AVIOContext* pb;
         [FieldOffset(48)] public AVStream** streams;
+        [FieldOffset(64)] public long start_time;
         [FieldOffset(72)] public long duration;
         [FieldOffset(176)] public AVDictionary* metadata;
     }
@@ -55,6 +56,7 @@ namespace FFmpeg.AutoGen
         [FieldOffset(352)] public int sample_rate;
         [FieldOffset(360)] public AVSampleFormat sample_fmt;
         [FieldOffset(364)] public int frame_size;
+        [FieldOffset(724)] public AVRational pkt_timebase;
         [FieldOffset(920)] public AVChannelLayout ch_layout;
     }
 

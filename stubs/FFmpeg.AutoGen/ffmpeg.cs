@@ -26,6 +26,7 @@ namespace FFmpeg.AutoGen
         public const int AV_CODEC_FLAG_GLOBAL_HEADER = 1 << 22;
         public const int AVIO_FLAG_WRITE = 2;
         public const int AVSEEK_FLAG_BACKWARD = 1;
+        public const long AV_NOPTS_VALUE = long.MinValue;
         /// <summary>FFERRTAG('E','O','F',' ').</summary>
         public static readonly int AVERROR_EOF = -('E' | ('O' << 8) | ('F' << 16) | (' ' << 24));
 
@@ -247,6 +248,9 @@ namespace FFmpeg.AutoGen
 
         [DllImport(SwResample, CallingConvention = Cdecl)]
         public static extern int swr_convert(SwrContext* s, byte** @out, int out_count, byte** @in, int in_count);
+
+        [DllImport(SwResample, CallingConvention = Cdecl)]
+        public static extern int swr_drop_output(SwrContext* s, int count);
 
         #endregion
     }

@@ -16,10 +16,12 @@ namespace FFmpegCSharp.Codec
         private byte** _outputPlanes;
 
         /// <summary>
-        /// The time of the last seek and the output samples read since, which give CurrentTime.
+        /// The time of the last seek and the output samples read since, which give CurrentTime;
+        /// the first frame decoded after the seek drops its samples before that time.
         /// </summary>
         private TimeSpan _seekTime;
         private long _samplesSinceSeek;
+        private bool _dropBeforeSeekTime;
 
         /// <summary>
         /// Sets the resampler to the requested rate, channels and sample format; a setting left
@@ -80,6 +82,19 @@ namespace FFmpegCSharp.Codec
                 {
                     bool end = !DecodeNextFrame();
                     int inputSamples = end ? 0 : _frame->nb_samples;
+                    if (!end && _dropBeforeSeekTime)
+                    {
+                        // A seek can land on a frame that begins before its target: the resampler
+                        // drops the samples before it. Frame times include the stream's start time.
+                        _dropBeforeSeekTime = false;
+                        long startTime = _formatContext->start_time == ffmpeg.AV_NOPTS_VALUE ? 0 : _formatContext->start_time;
+                        double early = _seekTime.TotalSeconds + (double)startTime / ffmpeg.AV_TIME_BASE
+                            - (double)_frame->pts * _inputAudioStream->time_base.num / _inputAudioStream->time_base.den;
+                        if (_frame->pts != ffmpeg.AV_NOPTS_VALUE && early > 0)
+                        {
+                            ffmpeg.swr_drop_output(_swrContext, (int)Math.Round(early * _outputSampleRate));
+                        }
+                    }
 
                     // At the end the resampler is drained of the samples it still holds.
                     int outputSamples = (int)ffmpeg.av_rescale_rnd(
@@ -181,6 +196,7 @@ namespace FFmpegCSharp.Codec
                 ffmpeg.avcodec_flush_buffers(_codecContext);
                 _seekTime = time;
                 _samplesSinceSeek = 0;
+                _dropBeforeSeekTime = true;
                 SetTimeNoSeek(time);
             }
         }

@@ -209,6 +209,8 @@ namespace FFmpegCSharp.Codec
                 }
 
                 _codecContext = codedCtx;
+                // Lets the decoder move a frame's time past the samples it skips.
+                codedCtx->pkt_timebase = inputAudioStream->time_base;
 
                 result = ffmpeg.avcodec_open2(codedCtx, decoder, null);
                 if (result < 0)
