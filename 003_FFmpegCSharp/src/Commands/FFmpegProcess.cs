@@ -215,8 +215,8 @@ namespace FFmpegCSharp.Commands {
         }
 
         /// <summary>
-        /// When the prompt line is seen, the handler is asked. "y" is sent only if the handler
-        /// approves; otherwise nothing is written.
+        /// When the prompt line is seen, the handler is asked. "y" is sent if the handler
+        /// approves, and "n" otherwise, so that the tool never waits for an answer.
         /// </summary>
         private bool AnalyseOutput_Overwrite(string line) {
             //File ‘output.mp4’ already exists. Overwrite? [y/N]
@@ -225,6 +225,8 @@ namespace FFmpegCSharp.Commands {
 
                 if (overrite)
                     SendYes();
+                else if (IsRunning)
+                    _process!.StandardInput.WriteLine("n");
 
                 return true;
             }
