@@ -32,8 +32,8 @@ namespace FFmpegCSharp.Helpers
             fixed (byte* pBytes = buffer)
             {
                 ffmpeg.av_strerror(code, pBytes, (ulong)buffer.Length);
+                return PtrToStringUTF8(pBytes)?.Trim();
             }
-            return Encoding.UTF8.GetString(buffer)?.Trim();
         }
 
         public static void SelectSupportedSampleFormat(AVCodec* codec, ref AVSampleFormat sampleFormat)
