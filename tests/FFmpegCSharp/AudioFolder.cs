@@ -1,6 +1,6 @@
 using System;
+using System.Diagnostics;
 using System.IO;
-using NAudio.Wave;
 
 namespace GamesGraphicsMedia.Tests.FFmpegCSharp
 {
@@ -19,20 +19,15 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
         public string File(string name) => System.IO.Path.Combine(Path, name);
 
         /// <summary>
-        /// Writes a 44.1 kHz 16-bit stereo sine tone of the given length as a WAV file.
+        /// Writes a 44.1 kHz 16-bit stereo sine tone of the given length with the ffmpeg CLI, in the
+        /// format of the name's extension.
         /// </summary>
-        public string Sine(string name, int seconds, int frequency = 440)
+        public string Sine(string name, double seconds, int frequency = 440)
         {
             var fileName = File(name);
-            using (var writer = new WaveFileWriter(fileName, new WaveFormat(44100, 16, 2)))
-            {
-                for (int i = 0; i < 44100 * seconds; i++)
-                {
-                    var sample = (short)(16000 * Math.Sin(2 * Math.PI * frequency * i / 44100));
-                    writer.WriteSample(sample / 32768f);
-                    writer.WriteSample(sample / 32768f);
-                }
-            }
+            var tone = $"0.49*sin({frequency}*2*PI*t)";
+            Process.Start("/usr/bin/ffmpeg", FormattableString.Invariant(
+                $"-nostdin -v error -f lavfi -i aevalsrc={tone}|{tone}:s=44100:d={seconds},aformat=sample_fmts=s16 \"{fileName}\"")).WaitForExit();
             return fileName;
         }
 

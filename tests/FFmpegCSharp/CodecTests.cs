@@ -21,20 +21,22 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
         public void Decode_ConvertsToTheOutputFormatAndSeeks()
         {
             using (var folder = new AudioFolder())
-            using (var decoder = new FFmpegAudioDecoder(folder.Sine("a.wav", 4), new FFmpegAudioDecodeSettings
+            using (var decoder = new FFmpegAudioDecoder(folder.Sine("a.flac", 2.7), new FFmpegAudioDecodeSettings
             {
                 OutputSampleRate = 22050,
                 OutputChannels = 1,
                 OutputSampleFormat = AVSampleFormat.AV_SAMPLE_FMT_FLT
             }))
             {
-                Assert.Equal(TimeSpan.FromSeconds(4), decoder.TotalTime);
+                Assert.Equal(TimeSpan.FromSeconds(2.7), decoder.TotalTime);
                 Assert.Equal(44100, decoder.SampleRate);
                 Assert.Equal(2, decoder.Channels);
                 Assert.Equal(22050 * 4, decoder.OutputAverageBytesPerSecond);
+                Assert.Equal(59535 * 4, decoder.BytesLength);
 
-                decoder.SeekTime(TimeSpan.FromSeconds(3));
-                Assert.Equal(TimeSpan.FromSeconds(3), decoder.CurrentTime);
+                // The target lies within a FLAC frame, which begins 0.056 s before it.
+                decoder.SeekTime(TimeSpan.FromSeconds(2.25));
+                Assert.Equal(TimeSpan.FromSeconds(2.25), decoder.CurrentTime);
 
                 var data = new FFmpegAudioData();
                 var samples = new List<float>();
@@ -47,10 +49,10 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
                     }
                 }
 
-                // The last second is left, as floats: both channels of the 0.49 tone mixed at -3 dB.
-                Assert.InRange(samples.Count, 22050 - 100, 22050 + 100);
+                // The last 0.45 s is left, as floats: both channels of the 0.49 tone mixed at -3 dB.
+                Assert.InRange(samples.Count, 9922 - 20, 9922 + 20);
                 Assert.InRange(samples.Max(), 0.65f, 0.72f);
-                Assert.Equal(TimeSpan.FromSeconds(4), decoder.CurrentTime);
+                Assert.Equal(TimeSpan.FromSeconds(2.7), decoder.CurrentTime);
                 Assert.False(decoder.ReadNextFrame(ref data));
             }
         }
@@ -65,6 +67,7 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
                 File.WriteAllText(folder.File("text.wav"), "no audio here");
                 var error = Assert.Throws<FFmpegAudioDecodeException>(() => new FFmpegAudioDecoder(folder.File("text.wav")));
                 Assert.StartsWith("avformat_open_input calling failed", error.Message);
+                Assert.EndsWith("error msg: Invalid data found when processing input.", error.Message, StringComparison.Ordinal);
             }
         }
 
@@ -73,9 +76,17 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
         {
             using (var folder = new AudioFolder())
             {
+                // The last, partial frame carries only the samples that are left: 110250 frames.
+                var source = folder.Sine("a.wav", 2.5);
+                FFmpegAudioEncoder.Encode(source, folder.File("copy.wav"), null);
+                using (var decoder = new FFmpegAudioDecoder(folder.File("copy.wav")))
+                {
+                    Assert.Equal(110250 * 4, decoder.BytesLength);
+                }
+
                 var mp3 = folder.File("a.mp3");
                 var progress = new List<double>();
-                FFmpegAudioEncoder.Encode(folder.Sine("a.wav", 4), mp3,
+                FFmpegAudioEncoder.Encode(source, mp3,
                     new FFmpegAudioEncodeSettings { BitRate = 96000, Channels = 1, SampleRate = 22050 },
                     progress.Add,
                     new AudioInfoItem { Title = "Sine", Artist = "Tester", Collection = "Tones", Time = "2024", Genre = "Test" });
@@ -87,7 +98,6 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
                     Assert.Equal(22050, decoder.SampleRate);
                     Assert.Equal(1, decoder.Channels);
                     Assert.Equal(96000, decoder.BitRate);
-                    Assert.Equal(TimeSpan.FromSeconds(4), decoder.TotalTime);
                     Assert.Equal(new[] { "Sine", "Tester", "Tones", "2024", "Test" },
                         new[] { "title", "artist", "album", "date", "genre" }.Select(k => Tag(decoder, k)));
                 }
@@ -99,7 +109,8 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
                     Assert.Equal(22050, decoder.SampleRate);
                     Assert.Equal(1, decoder.Channels);
                     Assert.Equal(AVSampleFormat.AV_SAMPLE_FMT_S16, decoder.SampleFormat);
-                    Assert.InRange(decoder.Duration, 4000000, 4100000);
+                    // 2.5 s to within one MP3 frame of 1152 samples.
+                    Assert.InRange(decoder.Duration, 2500000 - 52245, 2500000 + 52245);
                     Assert.Equal("Sine", Tag(decoder, "title"));
                 }
             }
@@ -109,7 +120,7 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
         public void Encode_ToAFileWithoutAContainer_FailsAndLeavesTheDecoderOpen()
         {
             using (var folder = new AudioFolder())
-            using (var decoder = new FFmpegAudioDecoder(folder.Sine("a.wav", 1)))
+            using (var decoder = new FFmpegAudioDecoder(folder.Sine("a.wav", 1.5)))
             {
                 var error = Assert.Throws<FFmpegAudioEncodeException>(() =>
                     FFmpegAudioEncoder.Encode(decoder, null, folder.File("a.unknown")));

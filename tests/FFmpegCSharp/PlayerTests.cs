@@ -29,8 +29,8 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
                     }
                 };
 
-                player.Load(folder.Sine("one.wav", 1));
-                Assert.Equal(TimeSpan.FromSeconds(1), player.TotalTime);
+                player.Load(folder.Sine("d.ogg", 2.9));
+                Assert.Equal(TimeSpan.FromSeconds(2.9), player.TotalTime);
                 Assert.Equal(2, player.Channels);
                 Assert.Equal(44100, player.SampleRate);
 
@@ -40,17 +40,26 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
                 player.Stop();
                 Assert.Equal(AudioPlayState.Stop, player.State);
 
-                player.CurrentTime = TimeSpan.Zero;
+                player.CurrentTime = TimeSpan.FromSeconds(2);
                 var watch = Stopwatch.StartNew();
                 player.Play();
                 Assert.True(ended.Wait(TimeSpan.FromSeconds(20)));
-                // The device takes the second of audio in real time.
-                Assert.True(watch.Elapsed > TimeSpan.FromMilliseconds(800));
+                // The device takes the last 0.9 s of audio in real time.
+                Assert.True(watch.Elapsed > TimeSpan.FromMilliseconds(700));
                 Assert.True(SpinWait.SpinUntil(() => player.State == AudioPlayState.Stop, TimeSpan.FromSeconds(5)));
 
                 Assert.Equal(new[] { AudioPlayState.Play, AudioPlayState.Pause, AudioPlayState.Stop, AudioPlayState.Play, AudioPlayState.Stop },
                     states.ToArray());
-                Assert.Equal(TimeSpan.FromSeconds(1), times.Last());
+                Assert.Equal(TimeSpan.FromSeconds(2.9), times.Last());
+
+                // The MP3's audio ends at 3.3 s, before its container's 3.344 s.
+                player.Load(folder.Sine("b.mp3", 3.3));
+                ended.Reset();
+                player.CurrentTime = TimeSpan.FromSeconds(2.8);
+                player.Play();
+                Assert.True(ended.Wait(TimeSpan.FromSeconds(20)));
+                Assert.True(SpinWait.SpinUntil(() => player.State == AudioPlayState.Stop, TimeSpan.FromSeconds(5)));
+                Assert.Equal(player.TotalTime, times.Last());
             }
         }
     }

@@ -22,7 +22,7 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
         {
             using (var folder = new AudioFolder())
             {
-                var wav = folder.Sine("a.wav", 4);
+                var wav = folder.Sine("a.wav", 2.5);
                 var mp3 = folder.File("a.mp3");
                 var progress = new ConcurrentQueue<double>();
 
@@ -36,6 +36,14 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
                     Assert.Equal(22050, decoder.SampleRate);
                     Assert.Equal(1, decoder.Channels);
                     Assert.Equal(64000, decoder.BitRate);
+                }
+
+                // Declined, the prompt is answered no and the file is kept.
+                var declined = FFmpegProcessUtils.ConvertAsync(b => b.Input(wav).Output(mp3), null, null, () => false);
+                Assert.True(declined.Wait(TimeSpan.FromSeconds(30)));
+                using (var decoder = new FFmpegAudioDecoder(mp3))
+                {
+                    Assert.Equal(22050, decoder.SampleRate);
                 }
 
                 int asked = 0;
@@ -58,7 +66,7 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
             using (var folder = new AudioFolder())
             {
                 var errors = new ConcurrentQueue<Exception>();
-                await FFmpegProcessUtils.ConvertAsync(b => b.Input(folder.Sine("a.wav", 1)).SetSampleRate(12345).AutoOverwrite().Output(folder.File("a.mp3")),
+                await FFmpegProcessUtils.ConvertAsync(b => b.Input(folder.Sine("a.wav", 1.5)).SetSampleRate(12345).AutoOverwrite().Output(folder.File("a.mp3")),
                     null, errors.Enqueue);
 
                 Assert.True(SpinWait.SpinUntil(() => !errors.IsEmpty, TimeSpan.FromSeconds(10)));

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using FFmpegCSharp.Codec;
 using FFmpegCSharp.Editors;
 using FFmpegCSharp.Editors.Trans;
@@ -17,35 +18,56 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
             }
         }
 
+        /// <summary>
+        /// Checks a length to within one MP3 frame (1152 samples at 44.1 kHz), the coarsest frame
+        /// of the sources.
+        /// </summary>
+        private static void AssertNear(double seconds, TimeSpan time)
+        {
+            Assert.InRange(time.TotalSeconds, seconds - 1152 / 44100.0, seconds + 1152 / 44100.0);
+        }
+
         [Fact]
         public void CutAndConcat_ReadAndSaveTheirLengths()
         {
             using (var folder = new AudioFolder())
             {
-                var four = folder.Sine("four.wav", 4);
-                var two = folder.Sine("two.wav", 2, 880);
+                var wav = folder.Sine("a.wav", 2.5);
+                var flac = folder.Sine("c.flac", 2.7, 660);
+                var ogg = folder.Sine("d.ogg", 2.9, 880);
+                var mp3 = folder.Sine("b.mp3", 3.3, 550);
 
-                using (var cut = new FFmpegAudioCutStream(new FFmpegAudioDecodeStream(four), TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(3)))
+                using (var cut = new FFmpegAudioCutStream(new FFmpegAudioDecodeStream(flac), TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(2.7)))
                 {
-                    Assert.Equal(TimeSpan.FromSeconds(2), cut.TotalTime);
+                    Assert.Equal(TimeSpan.FromSeconds(0.7), cut.TotalTime);
                     var buffer = new byte[10000];
                     long read = 0;
                     for (int n; (n = cut.Read(buffer, 0, buffer.Length)) > 0;)
                     {
                         read += n;
                     }
-                    Assert.Equal(2 * 176400, read);
+                    // (long)(2.7 * 176400) is 476279, so the cut ends one block before 2.7 s.
+                    Assert.Equal(30869 * 4, read);
 
                     new FFmpegAudioStreamEncoder(cut, null, folder.File("cut.wav")).Save();
                 }
-                Assert.InRange(DurationOf(folder.File("cut.wav")), 2000000, 2050000);
+                Assert.Equal(700000, DurationOf(folder.File("cut.wav")));
 
-                using (var concat = new FFmpegAudioConcatStream(new[] { new FFmpegAudioDecodeStream(four), new FFmpegAudioDecodeStream(two) }))
+                // The MP3's container tells 3.344 s, its audio ends at 3.3 s.
+                using (var cut = new FFmpegAudioCutStream(new FFmpegAudioDecodeStream(mp3), TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(3.3)))
                 {
-                    Assert.Equal(TimeSpan.FromSeconds(6), concat.TotalTime);
+                    Assert.Equal(TimeSpan.FromSeconds(2.3), cut.TotalTime);
+                    new FFmpegAudioStreamEncoder(cut, null, folder.File("cut-mp3.wav")).Save();
+                }
+                AssertNear(2.3, TimeSpan.FromTicks(DurationOf(folder.File("cut-mp3.wav")) * 10));
+
+                using (var concat = new FFmpegAudioConcatStream(new[] { wav, flac, ogg, mp3 }.Select(f => new FFmpegAudioDecodeStream(f))))
+                {
+                    Assert.Equal(TimeSpan.FromSeconds(8.1 + 3.344), concat.TotalTime);
                     new FFmpegAudioStreamEncoder(concat, null, folder.File("concat.wav")).Save();
                 }
-                Assert.InRange(DurationOf(folder.File("concat.wav")), 6000000, 6050000);
+                // The whole MP3 follows the 8.1 s, from its first sample.
+                Assert.Equal(8100000 + 3300000, DurationOf(folder.File("concat.wav")));
             }
         }
 
@@ -55,37 +77,39 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
             using (var folder = new AudioFolder())
             using (var editor = new FFmpegAudioEditor { TempAudioDirectory = folder.File("temp") })
             {
-                var two = folder.Sine("two.wav", 2, 880);
-                editor.Load(folder.Sine("four.wav", 4));
+                var wav = folder.Sine("a.wav", 2.5, 880);
+                var flac = folder.Sine("c.flac", 2.7, 660);
+                editor.Load(folder.Sine("b.mp3", 3.3, 550));
+                var loaded = editor.TotalTime;
 
-                editor.Do(new CutAudioTransaction(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(3)));
-                Assert.Equal(TimeSpan.FromSeconds(2), editor.TotalTime);
+                editor.Do(new CutAudioTransaction(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(2.2)));
+                AssertNear(1.2, editor.TotalTime);
                 Assert.True(editor.CanUndo);
 
                 editor.Undo();
-                Assert.Equal(TimeSpan.FromSeconds(4), editor.TotalTime);
+                Assert.Equal(loaded, editor.TotalTime);
                 Assert.True(editor.CanRedo);
 
                 editor.Redo();
-                Assert.Equal(TimeSpan.FromSeconds(2), editor.TotalTime);
+                AssertNear(1.2, editor.TotalTime);
 
                 editor.Reset();
-                Assert.Equal(TimeSpan.FromSeconds(4), editor.TotalTime);
+                Assert.Equal(loaded, editor.TotalTime);
                 Assert.False(editor.CanUndo || editor.CanRedo);
 
                 editor.Do(new DeleteRangeAudioTransaction(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(2)));
-                Assert.Equal(TimeSpan.FromSeconds(3), editor.TotalTime);
+                AssertNear(2.3, editor.TotalTime);
 
-                editor.Do(new InsertAudioTransaction(TimeSpan.FromSeconds(1), two));
-                Assert.Equal(TimeSpan.FromSeconds(5), editor.TotalTime);
+                editor.Do(new InsertAudioTransaction(TimeSpan.FromSeconds(1), wav));
+                AssertNear(4.8, editor.TotalTime);
 
-                editor.Do(new ReplaceAudioTransaction(TimeSpan.Zero, TimeSpan.FromSeconds(1), two));
-                Assert.Equal(TimeSpan.FromSeconds(6), editor.TotalTime);
+                editor.Do(new ReplaceAudioTransaction(TimeSpan.Zero, TimeSpan.FromSeconds(1), flac));
+                AssertNear(6.5, editor.TotalTime);
 
                 editor.Undo();
-                Assert.Equal(TimeSpan.FromSeconds(5), editor.TotalTime);
+                AssertNear(4.8, editor.TotalTime);
                 editor.Undo();
-                Assert.Equal(TimeSpan.FromSeconds(3), editor.TotalTime);
+                AssertNear(2.3, editor.TotalTime);
             }
         }
     }
