@@ -28,9 +28,12 @@ namespace GamesGraphicsMedia.Tests.AudioConverter
                 Assert.Equal(1, queue.CurrentThreadCount);
                 Assert.Equal(3, queue.CurrentTaskCount);
 
-                // Raising the maximum starts workers up to the number of waiting jobs.
+                // Raising the maximum starts workers up to the number of waiting jobs (a started
+                // worker may retire at once, since running jobs are not waiting ones).
+                int most = 0;
+                queue.Monitor += (sender, e) => most = Math.Max(most, queue.CurrentThreadCount);
                 queue.MaxThreadCount = 5;
-                Assert.Equal(3, queue.CurrentThreadCount);
+                Assert.Equal(3, most);
 
                 release.Set();
                 Until(() => queue.CompletedTaskCount == 4 && queue.CurrentThreadCount == 1);
