@@ -106,16 +106,15 @@ namespace GamesGraphicsMedia.Tests.AppCommon
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            var body = new byte[200000];
-            var release = new ManualResetEventSlim();
-            var server = Serve(listener, body, release);
+            // Stopped while the data still flows, so the loop goes on between Stop and its end.
+            var body = new byte[40000000];
+            var server = Serve(listener, body, new ManualResetEventSlim(true));
             var (helper, states) = NewHelper();
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "file.bin");
             var task = helper.Start($"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/file.bin", path);
-            SpinWait.SpinUntil(() => helper.DownloadedSize == body.Length / 2, TimeSpan.FromSeconds(20));
+            SpinWait.SpinUntil(() => helper.DownloadedSize > 0, TimeSpan.FromSeconds(20));
 
             helper.Stop();
-            release.Set();
             await task;
             await server;
             listener.Stop();

@@ -105,7 +105,6 @@ namespace TorlaVex.AppCommon.Helpers.Impls
         {
             OnFileDownloadStateChanged(FileDownloadState.Stopping);
             _cts.Cancel();
-            _cts.Dispose();
         }
 
         // 开始初始化
