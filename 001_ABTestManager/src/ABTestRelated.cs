@@ -66,11 +66,11 @@ namespace ABTestManager
             try
             {
                 HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
-                HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                using HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                 long totalBytes = httpWebResponse.ContentLength;
 
-                System.IO.Stream stream = httpWebResponse.GetResponseStream();
-                System.IO.Stream stream2 = new System.IO.FileStream(locationPath, System.IO.FileMode.Create);
+                using System.IO.Stream stream = httpWebResponse.GetResponseStream();
+                using System.IO.Stream stream2 = new System.IO.FileStream(locationPath, System.IO.FileMode.Create);
                 long num = 0L;
                 byte[] array = new byte[2048];
                 for (int num2 = stream.Read(array, 0, array.Length); num2 > 0; num2 = stream.Read(array, 0, array.Length))
