@@ -101,6 +101,9 @@ namespace TorlaVex.AbExperiment
 
             if (regValue is null)
             {
+                // 配置缺失或实验未开启时不写入，之后仍可分组
+                if (ABGroupInstance?.ABGroups?.Any(x => x.ABTestName == testName && x.IsOpen == 1) != true)
+                    return default(Enums);
                 regValue = default(Enums).ToString();
             }
             // 写入AB分组
@@ -149,6 +152,9 @@ namespace TorlaVex.AbExperiment
 
             if (regValue is null)
             {
+                // 配置缺失或实验未开启时不写入，之后仍可分组
+                if (ABGroupInstance?.ABGroups?.Any(x => x.ABTestName == testName && x.IsOpen == 1) != true)
+                    return default(Enums);
                 regValue = default(Enums).ToString();
             }
             // 写入AB分组

@@ -46,6 +46,7 @@ namespace GamesGraphicsMedia.Tests.AbExperiment
 
             Assert.Equal(FormatABTestGroup.FreeB, ABTestHelpers.OldUserGetRoleGroup<FormatABTestGroup>(nameof(FormatABTestGroup), false));
             Assert.Equal(FormatABTestGroup.FreeA, ABTestHelpers.OldUserGetRoleGroup<FormatABTestGroup>("ClosedTest", false));
+            Assert.Null(Registry.GetValue(RegPath, "ClosedTest", null));
 
             await InitializeFromLocalServer(nameof(FormatABTestGroup));
             Assert.Equal(FormatABTestGroup.FreeA, ABTestHelpers.OldUserGetRoleGroup<FormatABTestGroup>(nameof(FormatABTestGroup), true));
