@@ -38,6 +38,7 @@ namespace Torlavex.EvritraAdsSdk
             {
                 if (s_initialized) return true;
                 s_config = config;
+                UnregisterCallbacks();
                 RegisterCallbacks();
                 EvritraAdsSdkWrapper.AD_InitializationAPI(s_config.AppId, s_config.Token, s_config.DownloadPath ?? string.Empty, out int error_code);
                 LastResultCode = error_code;

@@ -1,7 +1,8 @@
 /*
  * Stand-in for the native Evritra ads SDK (lx-ad-sdk.dll), an ad service that is not rebuilt.
  * It serves no real ads and fetches nothing: it keeps the callbacks it is given, answers Init with 0
- * for a non-empty app id, builds the requested ads from its inputs as UTF-16 strings, and calls back
+ * for a non-empty app id, builds the requested ads from its inputs as UTF-16 strings (with
+ * AD_CAPS_PER_AD auto-trigger caps for ad i at caps[i * 10]), and calls back
  * the registered callbacks for an ad's index: LoadedNotice -> exposure; BindAddToView -> click,
  * download started, progress 0; DownloadPause -> tips; DownloadResume -> progress 100, downloaded,
  * installing, installed; DownloadCancel -> tips. The download stands still until it is resumed.
@@ -20,6 +21,7 @@
 #define AD_ERR_NO_TASK 3    /* no download in the state the call needs */
 #define AD_FIELDS 17
 #define AD_CAPS 100
+#define AD_CAPS_PER_AD 2
 
 typedef void (*IndexCallback)(int index);
 typedef void (*ProgressCallback)(int index, double progress);
@@ -38,11 +40,11 @@ typedef struct {
     int64_t size;
 } AdControl;
 
-/* Field labels, in the order of AdsData's string fields. */
-static const char *const s_labels[AD_FIELDS] = {
+/* Field labels, in the order of AdsData's string fields, then the caps' labels. */
+static const char *const s_labels[AD_FIELDS + AD_CAPS_PER_AD] = {
     "image", "logo", "style", "title", "descri", "sid", "sname", "sversion", "sfsize",
     "slogoicon", "sdownload", "sdownloadfile", "sdownloadcount", "supdatelog", "sshelvtime",
-    "sscore", "sclass"};
+    "sscore", "sclass", "cap0", "cap1"};
 
 static IndexCallback s_exposure, s_click, s_downloading, s_downloaded, s_installing, s_installed;
 static ProgressCallback s_downloadingState;
@@ -138,12 +140,12 @@ void AD_GetInformationAPI(const char16_t *strAppId, const char16_t *strPosId, in
         adsNum = 10;
     free(s_strings);
     each = 16 + 1 + u16len(strAppId) + 1 + u16len(strPosId) + 1 + 12 + 1;
-    s_strings = p = malloc((size_t)adsNum * AD_FIELDS * each * sizeof(char16_t));
+    s_strings = p = malloc((size_t)adsNum * (AD_FIELDS + AD_CAPS_PER_AD) * each * sizeof(char16_t));
     ads = calloc((size_t)adsNum, sizeof(AdsData));
     for (i = 0; i < (size_t)adsNum; i++) {
         char number[16];
         snprintf(number, sizeof number, "/%zu", i);
-        for (f = 0; f < AD_FIELDS; f++) {
+        for (f = 0; f < AD_FIELDS + AD_CAPS_PER_AD; f++) {
             char16_t *end = append_ascii(p, s_labels[f]);
             end = append_ascii(end, ":");
             end = append_u16(end, strAppId);
@@ -151,9 +153,13 @@ void AD_GetInformationAPI(const char16_t *strAppId, const char16_t *strPosId, in
             end = append_u16(end, strPosId);
             end = append_ascii(end, number);
             *end = 0;
-            ads[i].fields[f] = p;
+            if (f < AD_FIELDS)
+                ads[i].fields[f] = p;
+            else
+                ads[i].adsCaps.caps[i * 10 + f - AD_FIELDS] = p;
             p = end + 1;
         }
+        ads[i].adsCaps.count = AD_CAPS_PER_AD;
     }
     *outActualNum = adsNum;
     *outpAdsData = ads;

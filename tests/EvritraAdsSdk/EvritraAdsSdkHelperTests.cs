@@ -69,6 +69,7 @@ namespace GamesGraphicsMedia.Tests.EvritraAdsSdk
             Assert.Equal("横幅", ads[3].PosId);
             Assert.Equal("title:app/横幅/3", ads[3].AdTitle);
             Assert.Equal("sclass:app/横幅/9", ads[9].SClass);
+            Assert.Equal(new[] { "cap0:app/横幅/9", "cap1:app/横幅/9" }, ads[9].AdsCaps);
 
             ads = EvritraAdsSdkHelper.GetAds(new EvritraAdParams { Count = -3 });
             Assert.Equal("image:app/banner/0", Assert.Single(ads).AdImage);

@@ -31,6 +31,7 @@ namespace Torlavex.EvritraAdsSdk.Models
             SShelvTime = EvritraSdkUtils.GetString(adsData.strSShelvTime);
             SScore = EvritraSdkUtils.GetString(adsData.strSScore);
             SClass = EvritraSdkUtils.GetString(adsData.strSClass);
+            AdsCaps = EvritraSdkUtils.GetStringArray(adsData.adsCaps, index);
         }
 
         /// <summary>

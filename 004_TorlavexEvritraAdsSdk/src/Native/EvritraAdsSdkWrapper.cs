@@ -144,7 +144,6 @@ namespace Torlavex.EvritraAdsSdk.Native
             try
             {
                 int size = Marshal.SizeOf<AdsData>();
-                pUnknown = Marshal.AllocHGlobal(size * adsNum);
                 if (Environment.Is64BitProcess)
                     EvritraAdsSdkx64.AD_GetInformationAPI(strAppId, strPosId, adsNum, out outActualNum, out outParam, out pUnknown);
                 else
