@@ -88,7 +88,7 @@ namespace TorlaVex.AccountPay
         public bool IsLogin
         {
             get => AppManager.Current.Account.IsLogin;
-            set => _isVip = value;
+            set => _isLogin = value;
         }
 
         /// <summary>

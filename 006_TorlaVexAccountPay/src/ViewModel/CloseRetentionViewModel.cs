@@ -3,7 +3,7 @@
  * the retention IDs gets an OrgPrice padded by Coupon and CouponStacking and a discount price
  * padded by CouponStacking, and is then selected. QR orders are created for the selected goods on
  * request. A static timer, shared by every instance and started by each constructor, refreshes
- * four countdown strings about 24 times a second.
+ * four countdown strings about 24 times a second until the window closes.
  */
 using GalaSoft.MvvmLight.Command;
 using Torlavex.AppBase;
@@ -25,7 +25,7 @@ namespace TorlaVex.AccountPay.ViewModel
     {
         /// <summary>
         /// Because the timer is static, all instances share it; each new instance adds another Tick
-        /// handler, and every attached handler runs on each tick.
+        /// handler, which is removed, and the timer stopped, when its window closes.
         /// </summary>
         private static readonly DispatcherTimer _dispatcherTimer = new DispatcherTimer(DispatcherPriority.Render)
         {
@@ -43,6 +43,11 @@ namespace TorlaVex.AccountPay.ViewModel
         public void Close()
         {
             Window?.Close();
+        }
+        protected override void OnWindowClosed()
+        {
+            _dispatcherTimer.Tick -= DispatcherTimer_Tick;
+            _dispatcherTimer.Stop();
         }
         public double DiscountPorice
         {
@@ -190,10 +195,11 @@ namespace TorlaVex.AccountPay.ViewModel
         private void CaculateTime()
         {
             // The target is 23:59:59 of the current day, so the countdown ends one second before
-            // midnight; the first tick after midnight restarts it from just under 24 hours.
+            // midnight and shows zeros in that last second; the first tick after midnight restarts
+            // it from just under 24 hours.
             var endTime = DateTime.Today.Add(new TimeSpan(23, 59, 59));
             var nowTime = DateTime.Now;
-            var time = endTime - nowTime;
+            var time = endTime > nowTime ? endTime - nowTime : TimeSpan.Zero;
             int days = time.Days;
             int hour = time.Hours;
             int min = time.Minutes;

@@ -63,6 +63,13 @@ namespace TorlaVex.AccountPay.ViewModel
                 IsAccoutLogin = true;
             else
                 IsAccoutLogin = false;
+            // The membership texts, avatar and VIP icons are computed on read: have bindings re-read them.
+            RaisePropertyChanged(nameof(VipExpired));
+            RaisePropertyChanged(nameof(VipTip));
+            RaisePropertyChanged(nameof(HeadImg));
+            RaisePropertyChanged(nameof(RenewVip));
+            RaisePropertyChanged(nameof(UserVipImg));
+            RaisePropertyChanged(nameof(HeadImgVipIcon));
         }
         private async void Refresh()
         {
@@ -85,13 +92,14 @@ namespace TorlaVex.AccountPay.ViewModel
         }
         private void Close()
         {
+            AppManager.Current.Account.UserChanged -= Account_UserChanged;
             CloseAction?.Invoke();
         }
         private void OpenVip()
         {
             // The dialog closes before the VIP view opens, and the view is passed its source and
             // page labels.
-            CloseAction?.Invoke();
+            Close();
             PayHelper.Instance.ShowVipView("个人中心", "Main");
         }
 

@@ -3,7 +3,8 @@
  * per-day prices, sorts plans so the highest price comes first and preselects it, then requests a
  * QR payment order for the selected plan. A static DispatcherTimer shared by all instances
  * refreshes four countdown digit strings toward the end of the current day. Closing the window
- * stops that timer and, for non-VIP users, reports the close and opens a close-retention offer.
+ * stops that timer and removes this instance's handler; the close command then, for non-VIP users,
+ * reports the close and opens a close-retention offer.
  * Derived view models can replace the loading and the labelling.
  */
 using Torlavex.AppBase;
@@ -82,8 +83,8 @@ namespace TorlaVex.AccountPay.ViewModel
 
         public VipPrivilegeViewModel()
         {
-            // Each new instance adds its own Tick handler to the shared timer and starts it, and
-            // Close stops the timer for every instance.
+            // Each new instance adds its own Tick handler to the shared timer and starts it; when
+            // its window closes the handler is removed and the timer stopped.
             _dispatcherTimer.Tick += DispatcherTimer_Tick;
             _dispatcherTimer.Start();
             CloseCommand = new RelayCommand(Close);
@@ -94,8 +95,8 @@ namespace TorlaVex.AccountPay.ViewModel
         /// <summary>
         /// The window closes first. The offer opens only when the platform is not the enum's
         /// default value and the account is not VIP, and it is owned by the application's main
-        /// window. Any exception is only written to the console, and the steps after it, including
-        /// stopping the timer, are skipped.
+        /// window. Any exception is only written to the console, and the steps after it are skipped;
+        /// the timer has stopped when the window closed.
         /// </summary>
         private void Close()
         {
@@ -117,6 +118,11 @@ namespace TorlaVex.AccountPay.ViewModel
             {
                 Console.WriteLine(e.ToString());
             }
+        }
+        protected override void OnWindowClosed()
+        {
+            _dispatcherTimer.Tick -= DispatcherTimer_Tick;
+            _dispatcherTimer.Stop();
         }
         private void CustomerService()
         {
@@ -266,11 +272,12 @@ namespace TorlaVex.AccountPay.ViewModel
 
         private void CaculateTime()
         {
-            // The target is today at 23:59:59, so the span is under one day and Days is 0. At
-            // 20:30:15.250 the span is 3:29:43.750, which gives 03, 29, 43 and 750.
+            // The target is today at 23:59:59, so the span is under one day and Days is 0; in the
+            // last second before midnight it stays zero. At 20:30:15.250 the span is 3:29:43.750,
+            // which gives 03, 29, 43 and 750.
             DateTime endTime = DateTime.Today.Add(new TimeSpan(23, 59, 59));
             DateTime systemTime = DateTime.Now;
-            TimeSpan timeSpan = endTime - systemTime;
+            TimeSpan timeSpan = endTime > systemTime ? endTime - systemTime : TimeSpan.Zero;
             var DD = timeSpan.Days;
             var HH = timeSpan.Hours;
             var mm = timeSpan.Minutes;

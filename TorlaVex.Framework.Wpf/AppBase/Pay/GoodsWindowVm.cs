@@ -140,11 +140,22 @@ namespace Torlavex.AppBase.Pay
             account.LoginStateChanged += Account_LoginStateChanged;
             if (Window != null)
             {
-                Window.Closed += (sender, e) => account.LoginStateChanged -= Account_LoginStateChanged;
+                Window.Closed += (sender, e) =>
+                {
+                    account.LoginStateChanged -= Account_LoginStateChanged;
+                    OnWindowClosed();
+                };
             }
             await LoadGoodsAsync();
             _isOpened = true;
             await LoadQrcodeAsync();
+        }
+
+        /// <summary>
+        /// 窗口关闭后调用
+        /// </summary>
+        protected virtual void OnWindowClosed()
+        {
         }
 
         private void Account_LoginStateChanged(object sender, EventArgs e)
