@@ -94,5 +94,22 @@ namespace GamesGraphicsMedia.Tests.AudioConverter
             queue.Dispose();
             Assert.Throws<ObjectDisposedException>(() => queue.Add(p => { }));
         }
+
+        [Fact]
+        public void Dispose_AsTheWorkerTurnsToWait_EndsItWithoutAnUnhandledException()
+        {
+            // A worker whose job has just ended finds the queue empty and waits on the event; a
+            // Dispose in that moment must not leave it a disposed or null event (which would end
+            // the test process).
+            for (int i = 0; i < 500; i++)
+            {
+                var queue = new TaskQueue { MaxThreadCount = 1 };
+                queue.Add(p => { });
+                Until(() => queue.CompletedTaskCount == 1);
+                queue.Dispose();
+                Assert.Equal(0, queue.CurrentThreadCount);
+            }
+            Thread.Sleep(200);
+        }
     }
 }

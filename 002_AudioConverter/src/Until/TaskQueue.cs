@@ -379,15 +379,15 @@ namespace AudioConverter.Until
 
         protected virtual void Dispose(bool disposing)
         {
-            // Once this has run, disposedValue makes Add throw ObjectDisposedException; the wait
-            // event is released and every worker is aborted through Stop.
+            // Once this has run, disposedValue makes Add throw ObjectDisposedException; every
+            // worker is aborted through Stop before the wait event is released, so none waits on it.
             if (!disposedValue)
             {
                 if (disposing)
                 {
+                    Stop();
                     _manager_event?.Dispose();
                     _manager_event = null;
-                    Stop();
                 }
 
                 disposedValue = true;
