@@ -264,5 +264,22 @@ namespace GamesGraphicsMedia.Tests.AudioConverter
                 }
             }
         }
+
+        [Fact]
+        public void Bilibili_RefreshOverAnUnreadableCacheEndsTheLoading()
+        {
+            using (var folder = new AudioFolder())
+            {
+                // A video whose info file the client has not finished writing.
+                var video = Directory.CreateDirectory(folder.File("cache/654321")).FullName;
+                File.WriteAllText(Path.Combine(video, ".videoInfo"), "{\"title\":");
+                File.WriteAllText(Path.Combine(video, "654321-1-30280.m4s"), "audio stream");
+                BiliVideoFileInfoHelper.Instance.DownloadPath = folder.File("cache");
+
+                var picker = new AddBiliFileInfoViewModel();
+                picker.RefreshCommand.Execute(null);
+                Assert.True(SpinWait.SpinUntil(() => !picker.IsLoading, TimeSpan.FromSeconds(10)));
+            }
+        }
     }
 }

@@ -169,22 +169,30 @@ namespace AudioConverter.ViewModel
         }
 
         /// <summary>
-        /// Reloads the list like LoadedMethod but without a try/catch, so a failed fetch leaves
-        /// IsLoading true.
+        /// Reloads the list like LoadedMethod; a failed fetch only hides the loading indicator.
         /// </summary>
         private async void RefreshMethod()
         {
-            IsLoading = true;
-            var videos = await BiliVideoFileInfoHelper.Instance.GetBiliVideoFileInfos();
-            BilibiliVideos.Clear();
-            foreach (var video in videos)
+            try
             {
-                BilibiliVideos.Add(video);
+                IsLoading = true;
+                var videos = await BiliVideoFileInfoHelper.Instance.GetBiliVideoFileInfos();
+                BilibiliVideos.Clear();
+                foreach (var video in videos)
+                {
+                    BilibiliVideos.Add(video);
+                }
+                // The fresh items are all unselected.
+                IsCheckAll = false;
+                RefreshData();
+                // Keeps the loading text up for another 500 ms after the list has been refilled.
+                await Task.Delay(500);
+                IsLoading = false;
             }
-            RefreshData();
-            // Keeps the loading text up for another 500 ms after the list has been refilled.
-            await Task.Delay(500);
-            IsLoading = false;
+            catch (System.Exception)
+            {
+                IsLoading = false;
+            }
         }
 
         /// <summary>
