@@ -219,6 +219,21 @@ namespace GamesGraphicsMedia.Tests.AudioConverter
         }
 
         [Fact]
+        public void AddFileProgress_CancelledWhileTheLastFileIsAdded_StaysCancelled()
+        {
+            var progress = new AddFileProgressViewModel { FileArgsList = { "a.mp3", "b.mp3" } };
+            int closes = 0;
+            progress.CloseAction = () => closes++;
+            progress.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(progress.ProgressText) && progress.ProgressText == "b.mp3") progress.CancelCommand.Execute(null);
+            };
+            progress.LoadedCommand.Execute(null);
+            Assert.False(progress.Result);
+            Assert.Equal(1, closes);
+        }
+
+        [Fact]
         public async Task Bilibili_PicksCachedVideosAndConvertsTheirAudioWithTheFormatsCodec()
         {
             using (var folder = new AudioFolder())

@@ -106,6 +106,11 @@ namespace AudioConverter.ViewModel
                     await MainVM.AddFileItem(item, true);
                 }
             }
+            // A close or cancel has already set Result and closed the dialog.
+            if (StopSign)
+            {
+                return;
+            }
             Result = true;
             CloseAction?.Invoke();
         }
