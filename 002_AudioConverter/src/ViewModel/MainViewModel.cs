@@ -492,7 +492,7 @@ namespace AudioConverter.ViewModel
                     var files = await Task.Run(() =>
                     {
                         var result = Directory.EnumerateFiles(selectedFolderPath, "*", SearchOption.TopDirectoryOnly)
-                      .Where(f => allowedExtensions.Contains(Path.GetExtension(f)))
+                      .Where(f => allowedExtensions.Contains(Path.GetExtension(f), StringComparer.OrdinalIgnoreCase))
                       .ToArray();
 
                         return result;
@@ -544,11 +544,11 @@ namespace AudioConverter.ViewModel
             switch (toolType)
             {
                 case ToolTypeEnum.AudioID3:
-                    return fFmpeg.AudioExtensions.Contains(extension);
+                    return fFmpeg.AudioExtensions.Contains(extension, StringComparer.OrdinalIgnoreCase);
                 case ToolTypeEnum.Lyric:
-                    return fFmpeg.LyricExtensions.Contains(extension);
+                    return fFmpeg.LyricExtensions.Contains(extension, StringComparer.OrdinalIgnoreCase);
                 default:
-                    return fFmpeg.SupportedExtensionsAll.Contains(extension);
+                    return fFmpeg.SupportedExtensionsAll.Contains(extension, StringComparer.OrdinalIgnoreCase);
             }
         }
 
