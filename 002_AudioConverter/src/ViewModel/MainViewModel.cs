@@ -828,13 +828,13 @@ namespace AudioConverter.ViewModel
             }
         }
 
-        public void Convert(AudioProcessTaskModel model)
+        public Task Convert(AudioProcessTaskModel model)
         {
             model.DisplayStatus = TaskState.Working;
 
             UpdateSavePath(SelectSavePathType);
 
-            Task.Run(async () =>
+            return Task.Run(async () =>
             {
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
@@ -892,7 +892,8 @@ namespace AudioConverter.ViewModel
 
                     _taskQueue.Add(new TaskAction((p) =>
                     {
-                        Convert(item);
+                        // Holds the queue's worker until the conversion ends, so at most MaxThreadCount run at once.
+                        Convert(item).Wait();
 
                     }), 0);
                 }
