@@ -533,7 +533,7 @@ namespace AudioConverter.ViewModel
             }
             catch (Exception ex)
             {
-
+                CUI.ShowErrorMessageBox(ex.Message);
             }
           
 
@@ -1141,7 +1141,7 @@ namespace AudioConverter.ViewModel
             wav.SampleRateItemCollection.Add(new SampleRateItem("96000HZ", 96000));
             wav.SampleRateItemCollection.Add(new SampleRateItem("176400HZ", 176400));
             wav.SampleRateItemCollection.Add(new SampleRateItem("192000HZ", 192000));
-            wav.SampleRateItemCollection.Add(new SampleRateItem("325800HZ", 325800));
+            wav.SampleRateItemCollection.Add(new SampleRateItem("352800HZ", 352800));
             wav.SampleRateItemCollection.Add(new SampleRateItem("384000HZ", 384000));
             wav.SelectedSampleRateItem = wav.SampleRateItemCollection.FirstOrDefault();
 
@@ -1228,7 +1228,6 @@ namespace AudioConverter.ViewModel
             ExportTypeItem flac = new ExportTypeItem("FLAC", ".flac");
             flac.BiliM4sToFormat = "flac";
             flac.SampleRateItemCollection.Add(new SampleRateItem(CUI.GetLang("ConsistentWithSourceAudio"), 0));
-            flac.SampleRateItemCollection.Add(new SampleRateItem(CUI.GetLang("ConsistentWithSourceAudio"), 0));
             flac.SampleRateItemCollection.Add(new SampleRateItem("8000HZ", 8000));
             flac.SampleRateItemCollection.Add(new SampleRateItem("11025HZ", 11025));
             flac.SampleRateItemCollection.Add(new SampleRateItem("16000HZ", 16000));
@@ -1239,7 +1238,7 @@ namespace AudioConverter.ViewModel
             flac.SampleRateItemCollection.Add(new SampleRateItem("96000HZ", 96000));
             flac.SampleRateItemCollection.Add(new SampleRateItem("176400HZ", 176400));
             flac.SampleRateItemCollection.Add(new SampleRateItem("192000HZ", 192000));
-            flac.SampleRateItemCollection.Add(new SampleRateItem("325800HZ", 325800));
+            flac.SampleRateItemCollection.Add(new SampleRateItem("352800HZ", 352800));
             flac.SampleRateItemCollection.Add(new SampleRateItem("384000HZ", 384000));
             flac.SelectedSampleRateItem = flac.SampleRateItemCollection.FirstOrDefault();
 
