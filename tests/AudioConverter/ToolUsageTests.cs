@@ -219,6 +219,21 @@ namespace GamesGraphicsMedia.Tests.AudioConverter
         }
 
         [Fact]
+        public void AddFileProgress_CancelledWhileTheLastFileIsAdded_StaysCancelled()
+        {
+            var progress = new AddFileProgressViewModel { FileArgsList = { "a.mp3", "b.mp3" } };
+            int closes = 0;
+            progress.CloseAction = () => closes++;
+            progress.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(progress.ProgressText) && progress.ProgressText == "b.mp3") progress.CancelCommand.Execute(null);
+            };
+            progress.LoadedCommand.Execute(null);
+            Assert.False(progress.Result);
+            Assert.Equal(1, closes);
+        }
+
+        [Fact]
         public async Task Bilibili_PicksCachedVideosAndConvertsTheirAudioWithTheFormatsCodec()
         {
             using (var folder = new AudioFolder())
@@ -262,6 +277,23 @@ namespace GamesGraphicsMedia.Tests.AudioConverter
                 {
                     Directory.Delete(Path.GetDirectoryName(info.AudioFilePath_Copy), true);
                 }
+            }
+        }
+
+        [Fact]
+        public void Bilibili_RefreshOverAnUnreadableCacheEndsTheLoading()
+        {
+            using (var folder = new AudioFolder())
+            {
+                // A video whose info file the client has not finished writing.
+                var video = Directory.CreateDirectory(folder.File("cache/654321")).FullName;
+                File.WriteAllText(Path.Combine(video, ".videoInfo"), "{\"title\":");
+                File.WriteAllText(Path.Combine(video, "654321-1-30280.m4s"), "audio stream");
+                BiliVideoFileInfoHelper.Instance.DownloadPath = folder.File("cache");
+
+                var picker = new AddBiliFileInfoViewModel();
+                picker.RefreshCommand.Execute(null);
+                Assert.True(SpinWait.SpinUntil(() => !picker.IsLoading, TimeSpan.FromSeconds(10)));
             }
         }
     }

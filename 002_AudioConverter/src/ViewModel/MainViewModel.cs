@@ -492,7 +492,7 @@ namespace AudioConverter.ViewModel
                     var files = await Task.Run(() =>
                     {
                         var result = Directory.EnumerateFiles(selectedFolderPath, "*", SearchOption.TopDirectoryOnly)
-                      .Where(f => allowedExtensions.Contains(Path.GetExtension(f)))
+                      .Where(f => allowedExtensions.Contains(Path.GetExtension(f), StringComparer.OrdinalIgnoreCase))
                       .ToArray();
 
                         return result;
@@ -533,7 +533,7 @@ namespace AudioConverter.ViewModel
             }
             catch (Exception ex)
             {
-
+                CUI.ShowErrorMessageBox(ex.Message);
             }
           
 
@@ -544,11 +544,11 @@ namespace AudioConverter.ViewModel
             switch (toolType)
             {
                 case ToolTypeEnum.AudioID3:
-                    return fFmpeg.AudioExtensions.Contains(extension);
+                    return fFmpeg.AudioExtensions.Contains(extension, StringComparer.OrdinalIgnoreCase);
                 case ToolTypeEnum.Lyric:
-                    return fFmpeg.LyricExtensions.Contains(extension);
+                    return fFmpeg.LyricExtensions.Contains(extension, StringComparer.OrdinalIgnoreCase);
                 default:
-                    return fFmpeg.SupportedExtensionsAll.Contains(extension);
+                    return fFmpeg.SupportedExtensionsAll.Contains(extension, StringComparer.OrdinalIgnoreCase);
             }
         }
 
@@ -828,13 +828,13 @@ namespace AudioConverter.ViewModel
             }
         }
 
-        public void Convert(AudioProcessTaskModel model)
+        public Task Convert(AudioProcessTaskModel model)
         {
             model.DisplayStatus = TaskState.Working;
 
             UpdateSavePath(SelectSavePathType);
 
-            Task.Run(async () =>
+            return Task.Run(async () =>
             {
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
@@ -892,7 +892,8 @@ namespace AudioConverter.ViewModel
 
                     _taskQueue.Add(new TaskAction((p) =>
                     {
-                        Convert(item);
+                        // Holds the queue's worker until the conversion ends, so at most MaxThreadCount run at once.
+                        Convert(item).Wait();
 
                     }), 0);
                 }
@@ -1140,7 +1141,7 @@ namespace AudioConverter.ViewModel
             wav.SampleRateItemCollection.Add(new SampleRateItem("96000HZ", 96000));
             wav.SampleRateItemCollection.Add(new SampleRateItem("176400HZ", 176400));
             wav.SampleRateItemCollection.Add(new SampleRateItem("192000HZ", 192000));
-            wav.SampleRateItemCollection.Add(new SampleRateItem("325800HZ", 325800));
+            wav.SampleRateItemCollection.Add(new SampleRateItem("352800HZ", 352800));
             wav.SampleRateItemCollection.Add(new SampleRateItem("384000HZ", 384000));
             wav.SelectedSampleRateItem = wav.SampleRateItemCollection.FirstOrDefault();
 
@@ -1227,7 +1228,6 @@ namespace AudioConverter.ViewModel
             ExportTypeItem flac = new ExportTypeItem("FLAC", ".flac");
             flac.BiliM4sToFormat = "flac";
             flac.SampleRateItemCollection.Add(new SampleRateItem(CUI.GetLang("ConsistentWithSourceAudio"), 0));
-            flac.SampleRateItemCollection.Add(new SampleRateItem(CUI.GetLang("ConsistentWithSourceAudio"), 0));
             flac.SampleRateItemCollection.Add(new SampleRateItem("8000HZ", 8000));
             flac.SampleRateItemCollection.Add(new SampleRateItem("11025HZ", 11025));
             flac.SampleRateItemCollection.Add(new SampleRateItem("16000HZ", 16000));
@@ -1238,7 +1238,7 @@ namespace AudioConverter.ViewModel
             flac.SampleRateItemCollection.Add(new SampleRateItem("96000HZ", 96000));
             flac.SampleRateItemCollection.Add(new SampleRateItem("176400HZ", 176400));
             flac.SampleRateItemCollection.Add(new SampleRateItem("192000HZ", 192000));
-            flac.SampleRateItemCollection.Add(new SampleRateItem("325800HZ", 325800));
+            flac.SampleRateItemCollection.Add(new SampleRateItem("352800HZ", 352800));
             flac.SampleRateItemCollection.Add(new SampleRateItem("384000HZ", 384000));
             flac.SelectedSampleRateItem = flac.SampleRateItemCollection.FirstOrDefault();
 
