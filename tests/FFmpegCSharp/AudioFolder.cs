@@ -24,10 +24,17 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
         /// </summary>
         public string Sine(string name, double seconds, int frequency = 440)
         {
-            var fileName = File(name);
             var tone = $"0.49*sin({frequency}*2*PI*t)";
-            Process.Start("/usr/bin/ffmpeg", FormattableString.Invariant(
-                $"-nostdin -v error -f lavfi -i aevalsrc={tone}|{tone}:s=44100:d={seconds},aformat=sample_fmts=s16 \"{fileName}\"")).WaitForExit();
+            return Make(name, FormattableString.Invariant($"-f lavfi -i aevalsrc={tone}|{tone}:s=44100:d={seconds},aformat=sample_fmts=s16"));
+        }
+
+        /// <summary>
+        /// Writes the named file with the ffmpeg CLI from the given inputs and options.
+        /// </summary>
+        public string Make(string name, string inputs)
+        {
+            var fileName = File(name);
+            Process.Start("/usr/bin/ffmpeg", $"-nostdin -v error {inputs} \"{fileName}\"").WaitForExit();
             return fileName;
         }
 

@@ -29,8 +29,8 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
                 await FFmpegProcessUtils.ConvertAsync(b => b.Input(wav).SetSampleRate(22050).SetChannels(1).SetBitrate(64).Output(mp3),
                     progress.Enqueue);
 
-                // The last lines can still be read after the process has exited.
-                Assert.True(SpinWait.SpinUntil(() => progress.Contains(100), TimeSpan.FromSeconds(10)));
+                // The last lines, read after the process has exited, are in before the task ends.
+                Assert.Contains(100.0, progress);
                 using (var decoder = new FFmpegAudioDecoder(mp3))
                 {
                     Assert.Equal(22050, decoder.SampleRate);
@@ -57,6 +57,12 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
                 {
                     Assert.Equal(44100, decoder.SampleRate);
                 }
+
+                // A video's progress lines begin with its frame count.
+                var video = folder.Make("v.mkv", "-f lavfi -i testsrc=d=2:s=64x48 -f lavfi -i sine=d=2 -shortest");
+                var videoProgress = new ConcurrentQueue<double>();
+                await FFmpegProcessUtils.ConvertAsync(b => b.Input(video).SetArg("-c", "copy").Output(folder.File("copy.mkv")), videoProgress.Enqueue);
+                Assert.Contains(videoProgress, p => p < 100);
             }
         }
 
@@ -69,10 +75,36 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
                 await FFmpegProcessUtils.ConvertAsync(b => b.Input(folder.Sine("a.wav", 1.5)).SetSampleRate(12345).AutoOverwrite().Output(folder.File("a.mp3")),
                     null, errors.Enqueue);
 
-                Assert.True(SpinWait.SpinUntil(() => !errors.IsEmpty, TimeSpan.FromSeconds(10)));
-                errors.TryPeek(out var error);
+                var error = Assert.Single(errors);
                 Assert.IsType<FFmpegProcessException>(error);
                 Assert.Equal("Conversion failed!", error.Message);
+
+                // A command that cannot be built is no conversion.
+                await Assert.ThrowsAsync<FileNotFoundException>(() => FFmpegProcessUtils.ConvertAsync(b => b.Output(folder.File("b.mp3"))));
+            }
+        }
+
+        [Fact]
+        public void Process_RunAfterWait_KeepsTheNewRun()
+        {
+            using (var folder = new AudioFolder())
+            {
+                var wav = folder.Sine("a.wav", 2.5);
+                var started = new ManualResetEventSlim();
+                var process = new FFmpegProcess { FFmpegPath = "/usr/bin/ffmpeg" };
+                // The first run's last line is still being handled when the next run starts.
+                process.ProgressChanged += (s, e) => { if (e.Value == 100) started.Wait(TimeSpan.FromSeconds(1)); };
+
+                process.Run($"-i \"{wav}\" \"{folder.File("b.wav")}\"");
+                process.Wait();
+                process.Run($"-i \"{wav}\" \"{folder.File("c.wav")}\"");
+                started.Set();
+                process.Wait();
+
+                using (var decoder = new FFmpegAudioDecoder(folder.File("c.wav")))
+                {
+                    Assert.Equal(2500000, decoder.Duration);
+                }
             }
         }
 

@@ -4,7 +4,7 @@
  * overwrite prompt, input duration, progress, completion summary and conversion failure. From
  * these the class raises ProgressChanged, OutputFileExistsNotity and Error events. Every line is
  * also kept so that a failure message can be assembled from earlier output. Run returns as soon as
- * the process starts, and Wait blocks until it exits.
+ * the process starts, and Wait blocks until it exits and its output is read.
  */
 using System;
 using System.Collections.Generic;
@@ -23,6 +23,7 @@ namespace FFmpegCSharp.Commands {
         /// </summary>
         private readonly List<string> _outputMessages = new List<string>();
         private Process? _process;
+        private Task? _readTask;
         /// <summary>
         /// Null until a Duration line is seen. Without it, progress lines never raise
         /// ProgressChanged.
@@ -112,6 +113,8 @@ namespace FFmpegCSharp.Commands {
             if (IsRunning) {
                 _process?.WaitForExit();
             }
+            // The last lines are read, and the process closed, after it exits.
+            _readTask?.Wait();
         }
 
         public void SendYes() {
@@ -174,7 +177,7 @@ namespace FFmpegCSharp.Commands {
         /// separators are skipped. For example, "a\r\nb" yields the lines "a" and "b".
         /// </summary>
         private void ReadOutputLoop(Process? process) {
-            Task.Run(() => {
+            _readTask = Task.Run(() => {
                 var sbuilder = new StringBuilder();
 
                 while (CanReadOutput(process)) {
@@ -259,7 +262,7 @@ namespace FFmpegCSharp.Commands {
 
         private bool AnalyseOutput_Progress(string line) {
             //frame=  31 fps=0.0 q=-0.0 size=       0kB time=00:00:00.12 bitrate=1511.2kbits/s dup=0 drop=14 speed=0.25x    
-            if (line.StartsWith("size=")) {
+            if (line.StartsWith("frame=") || line.StartsWith("size=")) {
                 // The lookbehind keeps only the hh:mm:ss.xx value that follows "time=".
                 var match = Regex.Match(line, @"(?<=(time=))[0-9]{2}:[0-9]{2}:[0-9]{2}.[0-9]{2}");
 

@@ -38,6 +38,7 @@ namespace FFmpegCSharp.Commands
             catch
             {
                 processer.Close();
+                throw;
             }
 
             return processer;
