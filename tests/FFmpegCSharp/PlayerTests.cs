@@ -60,6 +60,14 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
                 Assert.True(ended.Wait(TimeSpan.FromSeconds(20)));
                 Assert.True(SpinWait.SpinUntil(() => player.State == AudioPlayState.Stop, TimeSpan.FromSeconds(5)));
                 Assert.Equal(player.TotalTime, times.Last());
+
+                // Disposed while it plays, the player reports no more.
+                player.CurrentTime = TimeSpan.Zero;
+                player.Play();
+                player.Dispose();
+                int reported = times.Count;
+                Thread.Sleep(300);
+                Assert.Equal(reported, times.Count);
             }
         }
     }

@@ -312,18 +312,17 @@ namespace FFmpegCSharp.Players
         /// </summary>
         private void StartProgressTask()
         {
-            _cts = new CancellationTokenSource();
+            var tmpCts = _cts = new CancellationTokenSource();
             // The loop runs on a thread-pool thread, so CurrentTimeChanged handlers, and any
             // StateChanged the end check raises, run off the caller's thread.
             Task.Run(() =>
             {
-                var tmpCts = _cts;
                 while (!tmpCts.IsCancellationRequested)
                 {
                     OnCurrentTimeChanged(this.CurrentTime);
                     Thread.Sleep(100);
                 }
-            }, _cts.Token);
+            }, tmpCts.Token);
         }
 
         /// <summary>
@@ -352,7 +351,8 @@ namespace FFmpegCSharp.Players
                 if (disposing)
                 {
                     // The WaveOut is disposed directly, without Stop, so disposal raises no
-                    // StateChanged event.
+                    // StateChanged event; the polling loop ends with it.
+                    StopProgressTask();
                     if (_waveOut != null)
                     {
                         _waveOut.Dispose();
