@@ -51,7 +51,8 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
 
                     new FFmpegAudioStreamEncoder(cut, null, folder.File("cut.wav")).Save();
                 }
-                Assert.Equal(700000, DurationOf(folder.File("cut.wav")));
+                // The same 30869 blocks, 0.699977 s.
+                Assert.Equal(699977, DurationOf(folder.File("cut.wav")));
 
                 // The MP3's container tells 3.344 s, its audio ends at 3.3 s.
                 using (var cut = new FFmpegAudioCutStream(new FFmpegAudioDecodeStream(mp3), TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(3.3)))
@@ -61,13 +62,30 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
                 }
                 AssertNear(2.3, TimeSpan.FromTicks(DurationOf(folder.File("cut-mp3.wav")) * 10));
 
-                using (var concat = new FFmpegAudioConcatStream(new[] { wav, flac, ogg, mp3 }.Select(f => new FFmpegAudioDecodeStream(f))))
+                // The WAV's frames of 1024 samples hold the cut's end, 1 s.
+                using (var cut = new FFmpegAudioCutStream(new FFmpegAudioDecodeStream(wav), TimeSpan.FromSeconds(0.5), TimeSpan.FromSeconds(1)))
                 {
+                    new FFmpegAudioStreamEncoder(cut, null, folder.File("cut-wav.wav")).Save();
+                }
+                Assert.Equal(500000, DurationOf(folder.File("cut-wav.wav")));
+
+                int opened = 0;
+                using (var concat = new FFmpegAudioConcatStream(new[] { wav, flac, ogg, mp3 }.Select(f => { opened++; return new FFmpegAudioDecodeStream(f); })))
+                {
+                    Assert.Equal(4, opened);
                     Assert.Equal(TimeSpan.FromSeconds(8.1 + 3.344), concat.TotalTime);
                     new FFmpegAudioStreamEncoder(concat, null, folder.File("concat.wav")).Save();
                 }
                 // The whole MP3 follows the 8.1 s, from its first sample.
                 Assert.Equal(8100000 + 3300000, DurationOf(folder.File("concat.wav")));
+
+                // 3.5 hours in the WAV's format are more than 2 GB, read like any other source.
+                var hours = folder.Make("hours.flac", "-f lavfi -i anullsrc=r=1000:cl=mono -t 12600");
+                using (var concat = new FFmpegAudioConcatStream(new[] { wav, hours }.Select(f => new FFmpegAudioDecodeStream(f))))
+                {
+                    concat.Position = concat.SourceStreams[0].Length;
+                    Assert.Equal(4096, concat.Read(new byte[4096], 0, 4096));
+                }
             }
         }
 
@@ -110,6 +128,9 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
                 AssertNear(4.8, editor.TotalTime);
                 editor.Undo();
                 AssertNear(2.3, editor.TotalTime);
+
+                editor.Save(folder.File("saved.wav"));
+                AssertNear(2.3, TimeSpan.FromTicks(DurationOf(folder.File("saved.wav")) * 10));
             }
         }
     }

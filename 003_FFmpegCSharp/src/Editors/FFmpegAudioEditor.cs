@@ -210,9 +210,9 @@ namespace FFmpegCSharp.Editors
             };
         }
 
-        public void Save()
+        public void Save(string fileName)
         {
-            FFmpegAudioEncoder.Encode((IAudioDecoder)AudioStream.Clone(), null, @"d:\Users\pritalix\Music\0.wav", null, null);
+            FFmpegAudioEncoder.Encode((IAudioDecoder)AudioStream.Clone(), null, fileName, null, null);
         }
 
         internal void TransEncodeCallback(double progress)

@@ -90,11 +90,11 @@ namespace FFmpegCSharp.Streams
             {
                 throw new ArgumentNullException(nameof(streams));
             }
-            if (streams.Count() == 0)
+            SourceStreams = streams.ToArray();
+            if (SourceStreams.Length == 0)
             {
                 throw new ArgumentException(nameof(streams));
             }
-            SourceStreams = streams.ToArray();
             foreach (var stream in SourceStreams)
             {
                 stream.Position = 0;
@@ -115,7 +115,7 @@ namespace FFmpegCSharp.Streams
                     while (totalReaded < count)
                     {
                         FFmpegAudioStream stream = CurrentSourceStream;
-                        int disLength = Math.Min(count - totalReaded, (int)(stream.Length - stream.Position));
+                        int disLength = (int)Math.Min(count - totalReaded, stream.Length - stream.Position);
                         int readed = stream.Read(buffer, offset + totalReaded, disLength);
                         if (readed == 0)
                         {

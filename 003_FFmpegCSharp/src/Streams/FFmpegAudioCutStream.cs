@@ -138,7 +138,15 @@ namespace FFmpegCSharp.Streams
                 {
                     return 0;
                 }
-                return SourceStream.ReadNextFrame(data, out bytesSize);
+                // A frame that runs past the cut's end is handed out up to the end.
+                long remaining = Length - Position;
+                int samples = SourceStream.ReadNextFrame(data, out bytesSize);
+                if (bytesSize > remaining)
+                {
+                    bytesSize = (int)remaining;
+                    samples = bytesSize / OutputBlockAlign;
+                }
+                return samples;
             }
         }
 
