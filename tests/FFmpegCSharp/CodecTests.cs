@@ -21,7 +21,7 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
         public void Decode_ConvertsToTheOutputFormatAndSeeks()
         {
             using (var folder = new AudioFolder())
-            using (var decoder = new FFmpegAudioDecoder(folder.Sine("a.flac", 2.7), new FFmpegAudioDecodeSettings
+            using (var decoder = new FFmpegAudioDecoder(folder.Sine("a.FLAC", 2.7), new FFmpegAudioDecodeSettings
             {
                 OutputSampleRate = 22050,
                 OutputChannels = 1,
@@ -43,6 +43,7 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
                 while (decoder.ReadNextFrame(ref data))
                 {
                     Assert.Equal(22050, data.SampleRate);
+                    Assert.Equal(data.Samples * 4, data.Buffer.Length);
                     for (int i = 0; i < data.Buffer.Length; i += 4)
                     {
                         samples.Add(BitConverter.ToSingle(data.Buffer, i));
@@ -54,6 +55,12 @@ namespace GamesGraphicsMedia.Tests.FFmpegCSharp
                 Assert.InRange(samples.Max(), 0.65f, 0.72f);
                 Assert.Equal(TimeSpan.FromSeconds(2.7), decoder.CurrentTime);
                 Assert.False(decoder.ReadNextFrame(ref data));
+
+                // A clone opens the same file, whose extension is in capitals.
+                using (var clone = decoder.Clone())
+                {
+                    Assert.Equal(decoder.BytesLength, clone.BytesLength);
+                }
             }
         }
 

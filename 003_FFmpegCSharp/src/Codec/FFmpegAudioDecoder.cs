@@ -155,10 +155,7 @@ namespace FFmpegCSharp.Codec
 
             try
             {
-                string ext = Path.GetExtension(fileName).ToLower();
-
-                // Only the extension's case changes; opening still uses the name as given.
-                _fileName = Path.ChangeExtension(fileName, ext);
+                _fileName = fileName;
 
                 int result = 0;
 
@@ -199,7 +196,7 @@ namespace FFmpegCSharp.Codec
                 var inputAudioStream = _inputAudioStream = formatContext->streams[streamIndex];
 
                 //输入的音频解码器
-                var codedCtx = ffmpeg.avcodec_alloc_context3(decoder);
+                var codedCtx = _codecContext = ffmpeg.avcodec_alloc_context3(decoder);
                 // Stream parameters must be copied into the codec context before avcodec_open2, or
                 // the decoder would open without the stream's sample rate and layout.
                 result = ffmpeg.avcodec_parameters_to_context(codedCtx, inputAudioStream->codecpar);
@@ -208,7 +205,6 @@ namespace FFmpegCSharp.Codec
                     throw new FFmpegAudioDecodeException(nameof(ffmpeg.avcodec_parameters_to_context), result);
                 }
 
-                _codecContext = codedCtx;
                 // Lets the decoder move a frame's time past the samples it skips.
                 codedCtx->pkt_timebase = inputAudioStream->time_base;
 
@@ -276,11 +272,13 @@ namespace FFmpegCSharp.Codec
                 if (_packet->stream_index != _inputAudioStreamIndex)
                     continue;
 
-                ffmpeg.avcodec_send_packet(_codecContext, _packet);
+                result = ffmpeg.avcodec_send_packet(_codecContext, _packet);
                 if (result < 0)
                     continue;
 
-                result = ffmpeg.avcodec_receive_frame(_codecContext, _frame);
+                // Counts samples per channel, so the count does not depend on the channel count.
+                while ((result = ffmpeg.avcodec_receive_frame(_codecContext, _frame)) == 0)
+                    samples += _frame->nb_samples;
                 if (result == ffmpeg.AVERROR_EOF)
                     break;
                 if (result == ffmpeg.AVERROR(ffmpeg.EAGAIN))
@@ -289,9 +287,6 @@ namespace FFmpegCSharp.Codec
                 {
                     throw new FFmpegAudioDecodeException(nameof(ffmpeg.avcodec_receive_frame), result);
                 }
-
-                // Counts samples per channel, so the count does not depend on the channel count.
-                samples += _frame->nb_samples;
             }
 
             // The counting pass has read to the end of the stream, so the position is set back to
@@ -350,7 +345,7 @@ namespace FFmpegCSharp.Codec
                     // is released below.
                     Marshal.Copy((IntPtr)(*ptemp), audioData.Buffer, 0, bytesSize);
 
-                    audioData.Samples = _frame->nb_samples;
+                    audioData.Samples = samples;
                     audioData.SampleRate = _outputSampleRate;
                     audioData.Channels = _outputChannels;
                     audioData.SampleFormat = _outputSampleFormat;
