@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using TorlaVex.AppCommon.Helpers;
 using TorlaVex.AppCommon.Helpers.Impls;
 using Xunit;
@@ -19,6 +22,31 @@ namespace GamesGraphicsMedia.Tests.AppCommon
             Assert.Equal(dir, execute.RunAndGetOutput("pwd", new ExecuteOptions { WorkingDirectory = dir }).Trim());
 
             Assert.Equal(3, execute.RunAndGetExitCode("sh", "-c \"exit 3\""));
+        }
+
+        [Fact]
+        public async Task OutputLargerThanThePipeEndsTheRun()
+        {
+            var execute = new ExecuteHelper();
+            var big = "head -c 300000 /dev/zero";
+            var run = Task.Run(() => Tuple.Create(
+                execute.RunAndGetOutput("sh", $"-c \"{big}; echo\"").Length,
+                execute.RunAndGetOutput("sh", $"-c \"{big} 1>&2; echo done\"").Trim(),
+                execute.RunAndGetExitCode("sh", $"-c \"{big}; exit 4\"")));
+
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(TimeSpan.FromSeconds(30))));
+            Assert.Equal(Tuple.Create(300001, "done", 4), run.Result);
+        }
+
+        [Fact]
+        public void RunWithoutWaitingLeavesTheChildItsOutput()
+        {
+            var status = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+            new ExecuteHelper().Run("sh", $"-c \"sleep 0.3; echo; echo $? > {status}\"");
+
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(status) && File.ReadAllText(status).Trim() == "0", TimeSpan.FromSeconds(10)));
+            File.Delete(status);
         }
     }
 }

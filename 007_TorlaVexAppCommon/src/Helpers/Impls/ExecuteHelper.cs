@@ -27,7 +27,8 @@ namespace TorlaVex.AppCommon.Helpers.Impls
             {
                 process.StartInfo.Verb = "runas";
             }
-            if (options.Encoding != null)
+            // 只有读取输出的调用会重定向输出
+            if (options.Encoding != null && process.StartInfo.RedirectStandardOutput)
             {
                 process.StartInfo.StandardErrorEncoding = options.Encoding;
                 process.StartInfo.StandardOutputEncoding = options.Encoding;
@@ -35,8 +36,6 @@ namespace TorlaVex.AppCommon.Helpers.Impls
 
             process.StartInfo.CreateNoWindow = true;
             process.StartInfo.UseShellExecute = false;
-            process.StartInfo.RedirectStandardError = true;
-            process.StartInfo.RedirectStandardOutput = true;
             process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
             process.Start();
@@ -136,10 +135,13 @@ namespace TorlaVex.AppCommon.Helpers.Impls
         // 运行并获取输出.
         private string GetProcessOutput(Process p)
         {
+            // 两个输出同时读完再等待退出, 以免子进程写满管道后互相等待
+            var error = p.StandardError.ReadToEndAsync();
             string result = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
             if (string.IsNullOrWhiteSpace(result))
             {
-                result = p.StandardError.ReadToEnd();
+                result = error.Result;
             }
             return result;
         }
@@ -151,17 +153,22 @@ namespace TorlaVex.AppCommon.Helpers.Impls
             {
                 options = new ExecuteOptions();
             }
-            options.WaitForExit = true;
+            // 由 GetProcessOutput 读完输出后等待退出
+            options.WaitForExit = false;
 
 
             if (options.Process != null)
             {
+                options.Process.StartInfo.RedirectStandardError = true;
+                options.Process.StartInfo.RedirectStandardOutput = true;
                 RunCore(options.Process, fileName, options);
                 return GetProcessOutput(options.Process);
             }
 
             using (var process = new Process())
             {
+                process.StartInfo.RedirectStandardError = true;
+                process.StartInfo.RedirectStandardOutput = true;
                 RunCore(process, fileName, options);
                 return GetProcessOutput(process);
             }
