@@ -35,7 +35,8 @@ namespace TorlaVex.AppCommon.Helpers.Impls
             }
 
             process.StartInfo.CreateNoWindow = true;
-            process.StartInfo.UseShellExecute = false;
+            // runas 只在经 shell 启动时生效, 而经 shell 启动不能重定向输出
+            process.StartInfo.UseShellExecute = options.RunAdmin && !process.StartInfo.RedirectStandardOutput;
             process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
             process.Start();
