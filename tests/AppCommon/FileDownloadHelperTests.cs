@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -83,6 +84,37 @@ namespace GamesGraphicsMedia.Tests.AppCommon
             Assert.Equal(body.Length, progress.FileSize);
             Assert.Equal(body.Length / 2, progress.CurSize);
             Assert.Equal(50.0, progress.Progress);
+            Directory.Delete(Path.GetDirectoryName(path), true);
+        }
+
+        [Fact]
+        public async Task Start_FromTheCompletedEventDownloadsTheNextFile()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var body = new byte[200000];
+            var sent = new ManualResetEventSlim(true);
+            var server = Task.WhenAll(Serve(listener, body, sent), Serve(listener, body, sent));
+            var (helper, states) = NewHelper();
+            var url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/file.bin";
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "file.bin");
+            var next = new TaskCompletionSource<Task>(TaskCreationOptions.RunContinuationsAsynchronously);
+            helper.FileDownloadStateChanged += (s, e) =>
+            {
+                if (e.State == FileDownloadState.Completed && !next.Task.IsCompleted)
+                {
+                    next.SetResult(helper.Start(url, path + ".next"));
+                }
+            };
+
+            await helper.Start(url, path);
+            await await next.Task;
+            await server;
+            listener.Stop();
+
+            var once = new[] { FileDownloadState.Starting, FileDownloadState.Downloading, FileDownloadState.Completed };
+            Assert.Equal(once.Concat(once).ToArray(), states.ToArray());
+            Assert.Equal(body, File.ReadAllBytes(path + ".next"));
             Directory.Delete(Path.GetDirectoryName(path), true);
         }
 

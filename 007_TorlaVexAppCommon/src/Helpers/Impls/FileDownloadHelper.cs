@@ -337,6 +337,8 @@ namespace TorlaVex.AppCommon.Helpers.Impls
         }
         private Task StartDownloadTask()
         {
+            // 本次下载的取消源: 状态事件中可能已开始下一次下载并换了 _cts
+            var cts = _cts;
             return Task.Run(
                 async () =>
                 {
@@ -409,7 +411,7 @@ namespace TorlaVex.AppCommon.Helpers.Impls
                         OnFileDownloadStateChanged(FileDownloadState.Error, ex: e);
                     }
 
-                    _cts.Dispose();
+                    cts.Dispose();
                     Console.WriteLine("DownloadTask Exit");
                 },
                 _cts.Token
