@@ -84,6 +84,9 @@ namespace GamesGraphicsMedia.Tests.AppCommon
             Assert.Equal(body.Length, progress.FileSize);
             Assert.Equal(body.Length / 2, progress.CurSize);
             Assert.Equal(50.0, progress.Progress);
+            // A stop with no download running changes nothing.
+            helper.Stop();
+            Assert.Equal(FileDownloadState.Completed, helper.State);
             Directory.Delete(Path.GetDirectoryName(path), true);
         }
 

@@ -103,6 +103,11 @@ namespace TorlaVex.AppCommon.Helpers.Impls
         // 停止下载
         public void Stop()
         {
+            // 没有进行中的下载时无可停止, 取消源也可能尚未创建或已释放
+            if (State != FileDownloadState.Starting && State != FileDownloadState.Downloading)
+            {
+                return;
+            }
             OnFileDownloadStateChanged(FileDownloadState.Stopping);
             _cts.Cancel();
         }
