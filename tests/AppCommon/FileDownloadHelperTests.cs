@@ -158,5 +158,21 @@ namespace GamesGraphicsMedia.Tests.AppCommon
             Assert.Equal(new[] { FileDownloadState.Starting, FileDownloadState.Downloading, FileDownloadState.Stopping, FileDownloadState.Stopped }, states.ToArray());
             Directory.Delete(Path.GetDirectoryName(path), true);
         }
+
+        [Fact]
+        public async Task Stop_RightAfterStartEndsInStopped()
+        {
+            // Takes the connection and never answers.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var (helper, states) = NewHelper();
+
+            var task = helper.Start($"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/file.bin", Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")));
+            helper.Stop();
+            await task;
+            listener.Stop();
+
+            Assert.Equal(new[] { FileDownloadState.Starting, FileDownloadState.Stopping, FileDownloadState.Stopped }, states.ToArray());
+        }
     }
 }

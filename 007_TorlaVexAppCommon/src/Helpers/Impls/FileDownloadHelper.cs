@@ -344,6 +344,7 @@ namespace TorlaVex.AppCommon.Helpers.Impls
         {
             // 本次下载的取消源: 状态事件中可能已开始下一次下载并换了 _cts
             var cts = _cts;
+            // 不带取消令牌: 刚开始就停止时任务也要运行, 才会报告 Stopped
             return Task.Run(
                 async () =>
                 {
@@ -418,8 +419,7 @@ namespace TorlaVex.AppCommon.Helpers.Impls
 
                     cts.Dispose();
                     Console.WriteLine("DownloadTask Exit");
-                },
-                _cts.Token
+                }
             );
         }
 
