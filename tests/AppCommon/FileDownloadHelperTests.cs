@@ -17,8 +17,8 @@ namespace GamesGraphicsMedia.Tests.AppCommon
     {
         // Serves one GET on 127.0.0.1: the headers and the first half of the body, then the rest
         // once releaseRest is set (or the connection closes unfinished when it times out); a
-        // client that has gone by then is no error.
-        private static Task Serve(TcpListener listener, byte[] body, ManualResetEventSlim releaseRest)
+        // client that has gone by then is no error. Without withLength the body's end is the close.
+        private static Task Serve(TcpListener listener, byte[] body, ManualResetEventSlim releaseRest, bool withLength = true)
         {
             return Task.Run(() =>
             {
@@ -29,7 +29,7 @@ namespace GamesGraphicsMedia.Tests.AppCommon
                     {
                         var reader = new StreamReader(stream, Encoding.ASCII);
                         while (!string.IsNullOrEmpty(reader.ReadLine())) { }
-                        var head = Encoding.ASCII.GetBytes($"HTTP/1.1 200 OK\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n");
+                        var head = Encoding.ASCII.GetBytes($"HTTP/1.1 200 OK\r\n{(withLength ? $"Content-Length: {body.Length}\r\n" : "")}Connection: close\r\n\r\n");
                         stream.Write(head, 0, head.Length);
                         stream.Write(body, 0, body.Length / 2);
                         if (releaseRest.Wait(TimeSpan.FromSeconds(20)))
@@ -118,6 +118,28 @@ namespace GamesGraphicsMedia.Tests.AppCommon
             var once = new[] { FileDownloadState.Starting, FileDownloadState.Downloading, FileDownloadState.Completed };
             Assert.Equal(once.Concat(once).ToArray(), states.ToArray());
             Assert.Equal(body, File.ReadAllBytes(path + ".next"));
+            Directory.Delete(Path.GetDirectoryName(path), true);
+        }
+
+        [Fact]
+        public async Task Start_WithoutContentLengthTakesTheSizeFromTheBufferedSecondRequest()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var body = new byte[200000];
+            new Random(2).NextBytes(body);
+            var sent = new ManualResetEventSlim(true);
+            var server = Task.WhenAll(Serve(listener, body, sent, false), Serve(listener, body, sent, false));
+            var (helper, states) = NewHelper();
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "file.bin");
+
+            await helper.Start($"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/file.bin", path);
+            await server;
+            listener.Stop();
+
+            Assert.Equal(FileDownloadState.Completed, helper.State);
+            Assert.Equal(body.Length, helper.FileSize);
+            Assert.Equal(body, File.ReadAllBytes(path));
             Directory.Delete(Path.GetDirectoryName(path), true);
         }
 

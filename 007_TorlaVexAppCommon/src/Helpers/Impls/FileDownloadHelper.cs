@@ -375,17 +375,14 @@ namespace TorlaVex.AppCommon.Helpers.Impls
                                     res.EnsureSuccessStatusCode();
 
                                     OnFileDownloadStateChanged(FileDownloadState.Downloading);
-                                    if (compOp == HttpCompletionOption.ResponseHeadersRead)
+                                    // 获取文件大小, 第二次请求时取自已缓冲的内容
+                                    if (res.Content.Headers.ContentLength == null || res.Content.Headers.ContentLength <= 0)
                                     {
-                                        // 获取文件大小
-                                        if (res.Content.Headers.ContentLength == null || res.Content.Headers.ContentLength <= 0)
-                                        {
-                                            _fileSize = 0;
-                                        }
-                                        else
-                                        {
-                                            _fileSize = res.Content.Headers.ContentLength.Value;
-                                        }
+                                        _fileSize = 0;
+                                    }
+                                    else
+                                    {
+                                        _fileSize = res.Content.Headers.ContentLength.Value;
                                     }
 
                                     if (_fileSize > 0)
