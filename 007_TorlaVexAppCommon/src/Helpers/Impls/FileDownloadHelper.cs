@@ -405,7 +405,7 @@ namespace TorlaVex.AppCommon.Helpers.Impls
                         }
 
                     }
-                    catch (TaskCanceledException)
+                    catch (OperationCanceledException)
                     {
                         OnFileDownloadStateChanged(FileDownloadState.Stopped);
                     }
