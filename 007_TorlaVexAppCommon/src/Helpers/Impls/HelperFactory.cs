@@ -34,46 +34,52 @@ namespace TorlaVex.AppCommon.Helpers.Impls
         public TInterface Create<TInterface>()
             where TInterface : IHelper
         {
-            if (r_interfaceDic.TryGetValue(typeof(TInterface), out Type implType))
+            lock (this)
             {
-                return (TInterface)Activator.CreateInstance(implType);
-            }
+                if (r_interfaceDic.TryGetValue(typeof(TInterface), out Type implType))
+                {
+                    return (TInterface)Activator.CreateInstance(implType);
+                }
 
-            if (Utils.TryCreateDefaultImplement<TInterface>(out var impl))
-            {
-                return impl;
-            }
+                if (Utils.TryCreateDefaultImplement<TInterface>(out var impl))
+                {
+                    return impl;
+                }
 
-            throw NotFound();
+                throw NotFound();
+            }
         }
 
         public TInterface Get<TInterface>()
             where TInterface : IHelper
         {
-            if (r_singleInstances.TryGetValue(typeof(TInterface), out object impl))
+            lock (this)
             {
-                return (TInterface)impl;
-            }
-
-            TInterface newImpl;
-            if (r_interfaceDic.TryGetValue(typeof(TInterface), out Type implType))
-            {
-                newImpl = (TInterface)Activator.CreateInstance(implType);
-            }
-            else
-            {
-                if (Utils.TryCreateDefaultImplement<TInterface>(out var aimpl))
+                if (r_singleInstances.TryGetValue(typeof(TInterface), out object impl))
                 {
-                    newImpl = aimpl;
+                    return (TInterface)impl;
+                }
+
+                TInterface newImpl;
+                if (r_interfaceDic.TryGetValue(typeof(TInterface), out Type implType))
+                {
+                    newImpl = (TInterface)Activator.CreateInstance(implType);
                 }
                 else
                 {
-                    throw NotFound();
+                    if (Utils.TryCreateDefaultImplement<TInterface>(out var aimpl))
+                    {
+                        newImpl = aimpl;
+                    }
+                    else
+                    {
+                        throw NotFound();
+                    }
                 }
-            }
 
-            r_singleInstances[typeof(TInterface)] = newImpl;
-            return newImpl;
+                r_singleInstances[typeof(TInterface)] = newImpl;
+                return newImpl;
+            }
         }
     }
 }
