@@ -103,6 +103,11 @@ namespace TorlaVex.AppCommon.Helpers.Impls
         // 停止下载
         public void Stop()
         {
+            // 没有进行中的下载时无可停止, 取消源也可能尚未创建或已释放
+            if (State != FileDownloadState.Starting && State != FileDownloadState.Downloading)
+            {
+                return;
+            }
             OnFileDownloadStateChanged(FileDownloadState.Stopping);
             _cts.Cancel();
         }
@@ -337,6 +342,9 @@ namespace TorlaVex.AppCommon.Helpers.Impls
         }
         private Task StartDownloadTask()
         {
+            // 本次下载的取消源: 状态事件中可能已开始下一次下载并换了 _cts
+            var cts = _cts;
+            // 不带取消令牌: 刚开始就停止时任务也要运行, 才会报告 Stopped
             return Task.Run(
                 async () =>
                 {
@@ -367,17 +375,14 @@ namespace TorlaVex.AppCommon.Helpers.Impls
                                     res.EnsureSuccessStatusCode();
 
                                     OnFileDownloadStateChanged(FileDownloadState.Downloading);
-                                    if (compOp == HttpCompletionOption.ResponseHeadersRead)
+                                    // 获取文件大小, 第二次请求时取自已缓冲的内容
+                                    if (res.Content.Headers.ContentLength == null || res.Content.Headers.ContentLength <= 0)
                                     {
-                                        // 获取文件大小
-                                        if (res.Content.Headers.ContentLength == null || res.Content.Headers.ContentLength <= 0)
-                                        {
-                                            _fileSize = 0;
-                                        }
-                                        else
-                                        {
-                                            _fileSize = res.Content.Headers.ContentLength.Value;
-                                        }
+                                        _fileSize = 0;
+                                    }
+                                    else
+                                    {
+                                        _fileSize = res.Content.Headers.ContentLength.Value;
                                     }
 
                                     if (_fileSize > 0)
@@ -400,7 +405,7 @@ namespace TorlaVex.AppCommon.Helpers.Impls
                         }
 
                     }
-                    catch (TaskCanceledException)
+                    catch (OperationCanceledException)
                     {
                         OnFileDownloadStateChanged(FileDownloadState.Stopped);
                     }
@@ -409,10 +414,9 @@ namespace TorlaVex.AppCommon.Helpers.Impls
                         OnFileDownloadStateChanged(FileDownloadState.Error, ex: e);
                     }
 
-                    _cts.Dispose();
+                    cts.Dispose();
                     Console.WriteLine("DownloadTask Exit");
-                },
-                _cts.Token
+                }
             );
         }
 
