@@ -4,7 +4,7 @@ namespace ABTestManager
     {
         public const string defaultRole = "a";
         static string userRole = defaultRole;
-        public static string UsetRole { get => userRole; set => userRole = value; }
+        public static string UserRole { get => userRole; set => userRole = value; }
         
         static string abUseCajWebApi = defaultRole;
         public static string ABUseCajWebApi { get => abUseCajWebApi; set => abUseCajWebApi = value; }

@@ -21,15 +21,14 @@ namespace ABTestManager
 
         public static string locationPath = "";
         public static string userRoleFileName = "ABTestUserRole.txt";
-        public static string userRoleFoderName = "ABTestRoleFile";
+        public static string userRoleFolderName = "ABTestRoleFile";
         public static string abUseCajWebApi = "abUseCajWebApi.txt";
 
         public string[] TestNameArray
         {
             get
             {
-                string[] testRole = { "abUseCajWebApi" };
-                return testRole;
+                return new[] { "abUseCajWebApi" };
             }
         }
 
@@ -56,7 +55,7 @@ namespace ABTestManager
         }
 
 
-        public void ABRouleConfig()
+        public void ABRoleConfig()
         {
             DownloadFile(Url, locationPath);
         }
@@ -67,19 +66,15 @@ namespace ABTestManager
             {
                 HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
                 using HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-                long totalBytes = httpWebResponse.ContentLength;
-
-                using System.IO.Stream stream = httpWebResponse.GetResponseStream();
-                using System.IO.Stream stream2 = new System.IO.FileStream(locationPath, System.IO.FileMode.Create);
-                long num = 0L;
-                byte[] array = new byte[2048];
-                for (int num2 = stream.Read(array, 0, array.Length); num2 > 0; num2 = stream.Read(array, 0, array.Length))
+                using System.IO.Stream responseStream = httpWebResponse.GetResponseStream();
+                using System.IO.Stream fileStream = new System.IO.FileStream(locationPath, System.IO.FileMode.Create);
+                byte[] buffer = new byte[2048];
+                for (int bytesRead = responseStream.Read(buffer, 0, buffer.Length); bytesRead > 0; bytesRead = responseStream.Read(buffer, 0, buffer.Length))
                 {
-                    num = num2 + num;
-                    stream2.Write(array, 0, num2);
+                    fileStream.Write(buffer, 0, bytesRead);
                 }
-                stream2.Close();
-                stream.Close();
+                fileStream.Close();
+                responseStream.Close();
                 downLoadOver();
             }
             catch (Exception ex)
@@ -131,17 +126,17 @@ namespace ABTestManager
                 //处理用户角色权限
                 if (dict.ContainsKey("abUserRole")&& fileName.Equals(userRoleFileName))
                 {
-                    dict.TryGetValue("abUserRole", out object value3);
-                    string strJson3 = JsonConvert.SerializeObject(value3);
-                    ABTestModel model3 = JsonConvert.DeserializeObject<ABTestModel>(strJson3);
-                    roleString = roleAssignments(model3, fileName);
+                    dict.TryGetValue("abUserRole", out object userRoleConfig);
+                    string userRoleJson = JsonConvert.SerializeObject(userRoleConfig);
+                    ABTestModel userRoleModel = JsonConvert.DeserializeObject<ABTestModel>(userRoleJson);
+                    roleString = roleAssignments(userRoleModel, fileName);
                 }
                 else if (dict.ContainsKey("abUseCajWebApi")&& fileName.Equals(abUseCajWebApi))
                 {
-                    dict.TryGetValue("abUseCajWebApi", out object value2);
-                    string strJson2 = JsonConvert.SerializeObject(value2);
-                    ABTestModel model2 = JsonConvert.DeserializeObject<ABTestModel>(strJson2);
-                    roleString = roleAssignments(model2, fileName);
+                    dict.TryGetValue("abUseCajWebApi", out object webApiConfig);
+                    string webApiJson = JsonConvert.SerializeObject(webApiConfig);
+                    ABTestModel webApiModel = JsonConvert.DeserializeObject<ABTestModel>(webApiJson);
+                    roleString = roleAssignments(webApiModel, fileName);
                 }
             }
             catch(Exception ex)
@@ -162,14 +157,14 @@ namespace ABTestManager
             if (model.isOpen == "1")
             {
                 //判断之前是否有生成userRole文件 ，有的话取原来的userRole
-                string stream = PathUtils.CreatUserRoleFilePath(fileName, userRoleFoderName);
-                if (System.IO.File.Exists(stream))
+                string roleFilePath = PathUtils.CreateUserRoleFilePath(fileName, userRoleFolderName);
+                if (System.IO.File.Exists(roleFilePath))
                 {
-                    roleString = System.IO.File.ReadAllText(stream);
+                    roleString = System.IO.File.ReadAllText(roleFilePath);
                 }
                 else
                 {
-                    string roleCode = configeRoluTraffic(model);
+                    string roleCode = configRoleTraffic(model);
 
                     if (string.IsNullOrEmpty(roleCode))
                     {
@@ -189,14 +184,14 @@ namespace ABTestManager
 
             if (fileName.Equals(userRoleFileName))
             {
-                ABTestAccountHelper.UsetRole = roleString;
+                ABTestAccountHelper.UserRole = roleString;
             }
             else if(fileName.Equals(abUseCajWebApi))
             {
                 ABTestAccountHelper.ABUseCajWebApi = roleString;
             }
 
-            string path = PathUtils.CreatUserRoleFilePath(fileName, userRoleFoderName);
+            string path = PathUtils.CreateUserRoleFilePath(fileName, userRoleFolderName);
             //启动角色写入txt
             PathUtils.TxtFileOverwrite(path, roleString);
             return roleString;
@@ -205,7 +200,7 @@ namespace ABTestManager
         /// <summary>
         /// 每个人角色类型 的流量分配
         /// </summary>
-        public string configeRoluTraffic(ABTestModel model)
+        public string configRoleTraffic(ABTestModel model)
         {
             string upLoadRole = ABTestAccountHelper.defaultRole;
             try
@@ -213,23 +208,23 @@ namespace ABTestManager
                 if (model.ab_config != null && model.ab_config.Count > 0)
                 {
                     int totalPercent = 0;
-                    foreach (Dictionary<string, string> keys in model.ab_config)
+                    foreach (Dictionary<string, string> roleWeight in model.ab_config)
                     {
-                        float value = HttpCline.StrToFloat(keys.First().Value);
+                        float value = HttpCline.StrToFloat(roleWeight.First().Value);
                         float percent = value * 100;
                         totalPercent = totalPercent+ (int)Math.Round(percent, 0);
                     }
 
                     int randomCode = random.Next(0,totalPercent);
-                    int percentRemind = 0;
-                    foreach (Dictionary<string, string> keys in model.ab_config)
+                    int cumulativePercent = 0;
+                    foreach (Dictionary<string, string> roleWeight in model.ab_config)
                     {
-                        float value = HttpCline.StrToFloat(keys.First().Value);
+                        float value = HttpCline.StrToFloat(roleWeight.First().Value);
                         float percent = value * 100;
-                        percentRemind = percentRemind + (int)Math.Round(percent, 0);
-                        if (percentRemind > randomCode)
+                        cumulativePercent = cumulativePercent + (int)Math.Round(percent, 0);
+                        if (cumulativePercent > randomCode)
                         {
-                            upLoadRole = keys.First().Key;
+                            upLoadRole = roleWeight.First().Key;
                             return upLoadRole;
                         }
                     }
@@ -271,7 +266,7 @@ namespace ABTestManager
         public static string GetUserRole(string fileName)
         {
             ABTestRelated test = new ABTestRelated();
-            string abtestUserRole = PathUtils.CreatUserRoleFilePath(fileName, userRoleFoderName);
+            string abtestUserRole = PathUtils.CreateUserRoleFilePath(fileName, userRoleFolderName);
             return test.NoRoleAssigned(abtestUserRole, fileName);
         }
 

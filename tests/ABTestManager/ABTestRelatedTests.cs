@@ -19,7 +19,7 @@ namespace GamesGraphicsMedia.Tests.ABTestManager
         private static string RoleFile()
         {
             AccountConfig.PackageChanne = PublishPlatform.Official;
-            string path = PathUtils.CreatUserRoleFilePath(ABTestRelated.abUseCajWebApi, ABTestRelated.userRoleFoderName);
+            string path = PathUtils.CreateUserRoleFilePath(ABTestRelated.abUseCajWebApi, ABTestRelated.userRoleFolderName);
             File.Delete(path);
             return path;
         }
@@ -55,7 +55,7 @@ namespace GamesGraphicsMedia.Tests.ABTestManager
             var related = new ABTestRelated();
             var half = Newtonsoft.Json.JsonConvert.DeserializeObject<ABTestModel>(@"{""ab_config"":[{""x"":""0.5""},{""y"":""0.5""}]}");
 
-            var drawn = Enumerable.Range(0, 200).Select(_ => related.configeRoluTraffic(half)).Distinct().OrderBy(r => r);
+            var drawn = Enumerable.Range(0, 200).Select(_ => related.configRoleTraffic(half)).Distinct().OrderBy(r => r);
             Assert.Equal(new[] { "x", "y" }, drawn);
         }
 

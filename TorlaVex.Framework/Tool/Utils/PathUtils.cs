@@ -8,7 +8,7 @@ namespace TorlaVex.Tool.Utils
         /// <summary>
         /// 应用数据目录下 folderName 目录中的 fileName 文件路径，目录不存在时创建
         /// </summary>
-        public static string CreatUserRoleFilePath(string fileName, string folderName)
+        public static string CreateUserRoleFilePath(string fileName, string folderName)
         {
             string folder = Path.Combine(AccountConfig.AppDataPath, folderName);
             Directory.CreateDirectory(folder);
