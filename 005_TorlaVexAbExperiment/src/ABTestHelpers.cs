@@ -31,14 +31,14 @@ namespace TorlaVex.AbExperiment
         public static async Task Initialize()
         {
             IsInitialize = true;
-            await EetABGroupDataAsync();
+            await GetABGroupDataAsync();
         }
 
         /// <summary>
         /// 在请求时候会卡顿
         /// </summary>
         /// <returns></returns>
-        private static async Task EetABGroupDataAsync()
+        private static async Task GetABGroupDataAsync()
         {
             using (var client = new HttpClient())
             {
@@ -52,7 +52,7 @@ namespace TorlaVex.AbExperiment
                     aBGroup = ABGroupInstance?.ABGroups.FirstOrDefault(x => x.ABTestName == nameof(FormatABTestGroup));
 
                 }
-                catch (HttpRequestException ex)
+                catch (HttpRequestException)
                 {
                     ABGroupInstance = null;
                 }
@@ -76,19 +76,19 @@ namespace TorlaVex.AbExperiment
                 // 仅对新用户创建实验
                 if (isNewUser && ABGroupInstance?.ABGroups?.Count() > 0)
                 {
-                    var obj = ABGroupInstance?.ABGroups.FirstOrDefault(x => x.ABTestName == testName && x.IsOpen == 1);
-                    if (obj?.Weights?.Count() > 0)
+                    var abTest = ABGroupInstance?.ABGroups.FirstOrDefault(x => x.ABTestName == testName && x.IsOpen == 1);
+                    if (abTest?.Weights?.Count() > 0)
                     {
                         // 计算随机预测值
-                        int sum = obj.Weights.Aggregate(0, (int all, GroupWeight next) => all += (int)(next.Weight * 100));
+                        int sum = abTest.Weights.Aggregate(0, (int all, GroupWeight next) => all += (int)(next.Weight * 100));
                         int rand = new Random(Guid.NewGuid().GetHashCode()).Next(0, sum);
                         Console.WriteLine("随机数：" + rand);
-                        int item = 0;
-                        foreach (var next in obj.Weights)
+                        int cumulativeWeight = 0;
+                        foreach (var next in abTest.Weights)
                         {
                             double nextWeight = next.Weight * 100;
-                            item += (int)Math.Round(nextWeight, 0);
-                            if (item > rand)
+                            cumulativeWeight += (int)Math.Round(nextWeight, 0);
+                            if (cumulativeWeight > rand)
                             {
                                 regValue = next.ABGroupName;
                                 break;
@@ -127,19 +127,19 @@ namespace TorlaVex.AbExperiment
                 // 仅对老用户创建实验
                 if (!isNewUser && ABGroupInstance?.ABGroups?.Count() > 0)
                 {
-                    var obj = ABGroupInstance?.ABGroups.FirstOrDefault(x => x.ABTestName == testName && x.IsOpen == 1);
-                    if (obj?.Weights?.Count() > 0)
+                    var abTest = ABGroupInstance?.ABGroups.FirstOrDefault(x => x.ABTestName == testName && x.IsOpen == 1);
+                    if (abTest?.Weights?.Count() > 0)
                     {
                         // 计算随机预测值
-                        int sum = obj.Weights.Aggregate(0, (int all, GroupWeight next) => all += (int)(next.Weight * 100));
+                        int sum = abTest.Weights.Aggregate(0, (int all, GroupWeight next) => all += (int)(next.Weight * 100));
                         int rand = new Random(Guid.NewGuid().GetHashCode()).Next(0, sum);
                         Console.WriteLine("随机数：" + rand);
-                        int item = 0;
-                        foreach (var next in obj.Weights)
+                        int cumulativeWeight = 0;
+                        foreach (var next in abTest.Weights)
                         {
                             double nextWeight = next.Weight * 100;
-                            item += (int)Math.Round(nextWeight, 0);
-                            if (item > rand)
+                            cumulativeWeight += (int)Math.Round(nextWeight, 0);
+                            if (cumulativeWeight > rand)
                             {
                                 regValue = next.ABGroupName;
                                 break;
