@@ -140,20 +140,20 @@ namespace Torlavex.EvritraAdsSdk.Native
             out int outParam,
             out AdsData[] outpAdsData)
         {
-            IntPtr pUnknown = IntPtr.Zero;
+            IntPtr pAdsData = IntPtr.Zero;
             try
             {
                 int size = Marshal.SizeOf<AdsData>();
                 if (Environment.Is64BitProcess)
-                    EvritraAdsSdkx64.AD_GetInformationAPI(strAppId, strPosId, adsNum, out outActualNum, out outParam, out pUnknown);
+                    EvritraAdsSdkx64.AD_GetInformationAPI(strAppId, strPosId, adsNum, out outActualNum, out outParam, out pAdsData);
                 else
-                    EvritraAdsSdkx86.AD_GetInformationAPI(strAppId, strPosId, adsNum, out outActualNum, out outParam, out pUnknown);
+                    EvritraAdsSdkx86.AD_GetInformationAPI(strAppId, strPosId, adsNum, out outActualNum, out outParam, out pAdsData);
                 if (outParam == 0)
                 {
                     outpAdsData = new AdsData[outActualNum];
                     for (int i = 0; i < outActualNum; i++)
                     {
-                        IntPtr item = IntPtr.Add(pUnknown, i * size);
+                        IntPtr item = IntPtr.Add(pAdsData, i * size);
                         outpAdsData[i] = Marshal.PtrToStructure<AdsData>(item);
                     }
                 }
@@ -162,8 +162,8 @@ namespace Torlavex.EvritraAdsSdk.Native
             }
             finally
             {
-                if (pUnknown != IntPtr.Zero)
-                    Marshal.FreeHGlobal(pUnknown);
+                if (pAdsData != IntPtr.Zero)
+                    Marshal.FreeHGlobal(pAdsData);
             }
         }
 
