@@ -32,15 +32,15 @@ namespace Torlavex.EvritraAdsSdk
             int end = pos + 10;
             for (int i = pos; i < end; i++)
             {
-                IntPtr temp = adsCaps.strSCapsArray[i];
-                if (temp == IntPtr.Zero)
+                IntPtr capPtr = adsCaps.strSCapsArray[i];
+                if (capPtr == IntPtr.Zero)
                     continue;
                 try
                 {
-                    if (relPtr == IntPtr.Zero || Math.Abs(temp.ToInt64() - relPtr.ToInt64()) < 65535)
+                    if (relPtr == IntPtr.Zero || Math.Abs(capPtr.ToInt64() - relPtr.ToInt64()) < 65535)
                     {
-                        relPtr = temp;
-                        string cap = Marshal.PtrToStringUni(temp);
+                        relPtr = capPtr;
+                        string cap = Marshal.PtrToStringUni(capPtr);
                         caps.Add(cap);
                     }
                     else
