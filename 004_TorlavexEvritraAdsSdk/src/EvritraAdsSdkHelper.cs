@@ -116,9 +116,9 @@ namespace Torlavex.EvritraAdsSdk
             s_AdClickCallbackFunctionHandle = GCHandle.Alloc(fClickCallback);
             EvritraAdsSdkWrapper.AD_ClickCallbackAPI(fClickCallback);
 
-            AdDownloadingCallbackFunction fdownloadingCallback = new AdDownloadingCallbackFunction(AdDownloadingCallback);
-            s_AdDownloadingCallbackFunctionHandle = GCHandle.Alloc(fdownloadingCallback);
-            EvritraAdsSdkWrapper.AD_DownloadingCallbackAPI(fdownloadingCallback);
+            AdDownloadingCallbackFunction fDownloadingCallback = new AdDownloadingCallbackFunction(AdDownloadingCallback);
+            s_AdDownloadingCallbackFunctionHandle = GCHandle.Alloc(fDownloadingCallback);
+            EvritraAdsSdkWrapper.AD_DownloadingCallbackAPI(fDownloadingCallback);
 
             AdDownloadingStateCallbackFunction fDownloadingStateCallback = new AdDownloadingStateCallbackFunction(AdDownloadingStateCallback);
             s_AdDownloadingStateCallbackFunctionHandle = GCHandle.Alloc(fDownloadingStateCallback);
