@@ -190,9 +190,9 @@ namespace TorlaVex.AccountPay.ViewModel
         }
         private void DispatcherTimer_Tick(object sender, EventArgs e)
         {
-            CaculateTime();
+            CalculateTime();
         }
-        private void CaculateTime()
+        private void CalculateTime()
         {
             // The target is 23:59:59 of the current day, so the countdown ends one second before
             // midnight and shows zeros in that last second; the first tick after midnight restarts

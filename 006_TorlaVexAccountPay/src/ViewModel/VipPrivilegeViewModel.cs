@@ -267,10 +267,10 @@ namespace TorlaVex.AccountPay.ViewModel
 
         private void DispatcherTimer_Tick(object sender, EventArgs e)
         {
-            CaculateTime();
+            CalculateTime();
         }
 
-        private void CaculateTime()
+        private void CalculateTime()
         {
             // The target is today at 23:59:59, so the span is under one day and Days is 0; in the
             // last second before midnight it stays zero. At 20:30:15.250 the span is 3:29:43.750,
