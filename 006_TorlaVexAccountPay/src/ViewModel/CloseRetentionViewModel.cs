@@ -204,7 +204,7 @@ namespace TorlaVex.AccountPay.ViewModel
             int hour = time.Hours;
             int min = time.Minutes;
             int sec = time.Seconds;
-            int smin = time.Milliseconds;
+            int ms = time.Milliseconds;
             // The span never exceeds one day here, so this branch is taken and days fold into
             // hours. At 18:30:15.250 the parts are "05", "29", "43" and "750".
             if (days < 2)
@@ -213,7 +213,7 @@ namespace TorlaVex.AccountPay.ViewModel
                 FirstNum = string.Format("{0:D2}", hour);
                 SecondNum = string.Format("{0:D2}", min);
                 ThirdNum = string.Format("{0:D2}", sec);
-                FourthNum = string.Format("{0:D3}", smin);
+                FourthNum = string.Format("{0:D3}", ms);
             }
             else
             {
