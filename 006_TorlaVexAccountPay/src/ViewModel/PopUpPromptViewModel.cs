@@ -35,12 +35,12 @@ namespace TorlaVex.AccountPay.ViewModel
         private string _vipReason;
         public PopUpPromptViewModel()
         {
-            CloseCommand = new RelayCommand(CloseCommandMethodAsync);
+            CloseCommand = new RelayCommand(CloseCommandMethod);
             OpenCommand = new RelayCommand(OpenCommandMethod);
 
         }
 
-        private void CloseCommandMethodAsync()
+        private void CloseCommandMethod()
         {
             // Invoke runs synchronously on the UI thread, so Result is already false when
             // CloseAction runs, even if the command fires off that thread.
