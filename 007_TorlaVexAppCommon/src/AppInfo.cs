@@ -398,7 +398,7 @@ namespace TorlaVex.AppCommon
         /// <summary>
         /// 应用程序更新日期
         /// </summary>
-        public DateTime AppUodateDateTime
+        public DateTime AppUpdateDateTime
         {
             get
             {
@@ -445,7 +445,7 @@ namespace TorlaVex.AppCommon
         /// UTC milliseconds since 1970, e.g. local midnight at UTC+8 becomes 16:00 UTC of the day
         /// before.
         /// </summary>
-        public long AppUpdateTimestamp => new DateTimeOffset(AppUodateDateTime).ToUnixTimeMilliseconds();
+        public long AppUpdateTimestamp => new DateTimeOffset(AppUpdateDateTime).ToUnixTimeMilliseconds();
 
         /// <summary>
         /// 是否第一次执行

@@ -38,7 +38,7 @@ namespace GamesGraphicsMedia.Tests.AppCommon
         }
 
         [Fact]
-        public void AppUodateDateTime_IsStoredOncePerVersion()
+        public void AppUpdateDateTime_IsStoredOncePerVersion()
         {
             // The test runner's AppDomain has no entry assembly, so Current is given the version
             // and executable path that a program's entry assembly supplies.
@@ -49,10 +49,10 @@ namespace GamesGraphicsMedia.Tests.AppCommon
             typeof(AppInfo).GetField("_version", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppInfo.Current, new Version(1, 2, 3, 4));
             typeof(AppInfo).GetField("_exePath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppInfo.Current, exe);
 
-            Assert.Equal(accessed, AppInfo.Current.AppUodateDateTime);
+            Assert.Equal(accessed, AppInfo.Current.AppUpdateDateTime);
             File.SetLastAccessTime(exe, accessed.AddDays(1));
 
-            Assert.Equal(accessed, AppInfo.Current.AppUodateDateTime);
+            Assert.Equal(accessed, AppInfo.Current.AppUpdateDateTime);
             Assert.Equal(accessed, Utils.GetDataHelper().GetOrDefault<DateTime>("APP_1.2.3.4"));
             Assert.True(File.Exists(Path.Combine(AppInfo.Current.UserConfigDirectory, "data.json")));
         }
