@@ -460,10 +460,10 @@ namespace TorlaVex.AppCommon
                 {
                     try
                     {
-                        var fi = Path.Combine(UserDirectory, "ft.bin");
+                        var markerPath = Path.Combine(UserDirectory, "ft.bin");
                         // The marker file's presence means an earlier launch already ran; its
                         // content is never read.
-                        if (File.Exists(fi))
+                        if (File.Exists(markerPath))
                         {
                             _isFirstRun = false;
                         }
@@ -472,7 +472,7 @@ namespace TorlaVex.AppCommon
                             _isFirstRun = true;
                             // Writing the marker makes the next launch report false; it also gives
                             // AppFirstRunDateTime its date.
-                            File.WriteAllText(fi, "1");
+                            File.WriteAllText(markerPath, "1");
                         }
                     }
                     catch
@@ -496,10 +496,10 @@ namespace TorlaVex.AppCommon
                 {
                     // Uses the marker that IsFirstRun creates; read before that property, or when
                     // the file is unreachable, this returns the current moment.
-                    var fi = Path.Combine(UserDirectory, "ft.bin");
-                    if (File.Exists(fi))
+                    var markerPath = Path.Combine(UserDirectory, "ft.bin");
+                    if (File.Exists(markerPath))
                     {
-                        return File.GetCreationTime(fi);
+                        return File.GetCreationTime(markerPath);
                     }
                 }
                 catch { }
