@@ -49,19 +49,19 @@ namespace TorlaVex.AppCommon.Helpers.Impls
         )
         {
             outputSizeUnit = FileSizeUnit.Bytes;
-            var by = ChangeFileSizeUnit(size, sizeUnit, FileSizeUnit.Bytes);
+            var bytes = ChangeFileSizeUnit(size, sizeUnit, FileSizeUnit.Bytes);
             var unitValues = Enum.GetValues(typeof(FileSizeUnit));
             Array.Reverse(unitValues);
             foreach (FileSizeUnit item in unitValues)
             {
-                if (by >= Math.Pow(1024, (int)item))
+                if (bytes >= Math.Pow(1024, (int)item))
                 {
                     outputSizeUnit = item;
                     break;
                 }
             }
 
-            return ChangeFileSizeUnit(by, FileSizeUnit.Bytes, outputSizeUnit);
+            return ChangeFileSizeUnit(bytes, FileSizeUnit.Bytes, outputSizeUnit);
         }
 
         public string FileSizeToString(
@@ -71,8 +71,8 @@ namespace TorlaVex.AppCommon.Helpers.Impls
             string format = "0.00"
         )
         {
-            var num = ChangeFileSizeUnit(size, sizeUnit, outputSizeUnit).ToString(format);
-            return $"{num}{outputSizeUnit}";
+            var sizeText = ChangeFileSizeUnit(size, sizeUnit, outputSizeUnit).ToString(format);
+            return $"{sizeText}{outputSizeUnit}";
         }
 
         public string FileSizeToStringAuto(
@@ -81,10 +81,10 @@ namespace TorlaVex.AppCommon.Helpers.Impls
             string format = "0.00"
         )
         {
-            var num = ChangeFileSizeUnitAuto(size, sizeUnit, out var outputSizeUnit).ToString(
+            var sizeText = ChangeFileSizeUnitAuto(size, sizeUnit, out var outputSizeUnit).ToString(
                 format
             );
-            return $"{num}{outputSizeUnit}";
+            return $"{sizeText}{outputSizeUnit}";
         }
     }
 }
