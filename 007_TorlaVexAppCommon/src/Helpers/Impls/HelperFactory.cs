@@ -67,9 +67,9 @@ namespace TorlaVex.AppCommon.Helpers.Impls
                 }
                 else
                 {
-                    if (Utils.TryCreateDefaultImplement<TInterface>(out var aimpl))
+                    if (Utils.TryCreateDefaultImplement<TInterface>(out var defaultImpl))
                     {
-                        newImpl = aimpl;
+                        newImpl = defaultImpl;
                     }
                     else
                     {
