@@ -435,7 +435,7 @@ namespace TorlaVex.AppCommon.Helpers.Impls
                     var curUpdateTime = lastUpdateTime;
                     long lastUpdateLen = _downloadedSize;
                     long curUpdateLen = _downloadedSize;
-                    long contextLength = _fileSize;
+                    long contentLength = _fileSize;
 
                     while (!_cts.IsCancellationRequested)
                     {
@@ -450,7 +450,7 @@ namespace TorlaVex.AppCommon.Helpers.Impls
                         lastUpdateLen = curUpdateLen;
 
                         // 进度
-                        double progress = (double)curUpdateLen / contextLength * 100.0f;
+                        double progress = (double)curUpdateLen / contentLength * 100.0f;
 
                         if (State != FileDownloadState.Downloading)
                         {
@@ -458,7 +458,7 @@ namespace TorlaVex.AppCommon.Helpers.Impls
                         }
 
                         OnFileDownloadProgressUpdate(
-                            contextLength,
+                            contentLength,
                             curUpdateLen,
                             speed,
                             progress
