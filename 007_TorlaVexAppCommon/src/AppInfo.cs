@@ -398,7 +398,7 @@ namespace TorlaVex.AppCommon
         /// <summary>
         /// 应用程序更新日期
         /// </summary>
-        public DateTime AppUodateDateTime
+        public DateTime AppUpdateDateTime
         {
             get
             {
@@ -445,7 +445,7 @@ namespace TorlaVex.AppCommon
         /// UTC milliseconds since 1970, e.g. local midnight at UTC+8 becomes 16:00 UTC of the day
         /// before.
         /// </summary>
-        public long AppUpdateTimestamp => new DateTimeOffset(AppUodateDateTime).ToUnixTimeMilliseconds();
+        public long AppUpdateTimestamp => new DateTimeOffset(AppUpdateDateTime).ToUnixTimeMilliseconds();
 
         /// <summary>
         /// 是否第一次执行
@@ -460,10 +460,10 @@ namespace TorlaVex.AppCommon
                 {
                     try
                     {
-                        var fi = Path.Combine(UserDirectory, "ft.bin");
+                        var markerPath = Path.Combine(UserDirectory, "ft.bin");
                         // The marker file's presence means an earlier launch already ran; its
                         // content is never read.
-                        if (File.Exists(fi))
+                        if (File.Exists(markerPath))
                         {
                             _isFirstRun = false;
                         }
@@ -472,7 +472,7 @@ namespace TorlaVex.AppCommon
                             _isFirstRun = true;
                             // Writing the marker makes the next launch report false; it also gives
                             // AppFirstRunDateTime its date.
-                            File.WriteAllText(fi, "1");
+                            File.WriteAllText(markerPath, "1");
                         }
                     }
                     catch
@@ -496,10 +496,10 @@ namespace TorlaVex.AppCommon
                 {
                     // Uses the marker that IsFirstRun creates; read before that property, or when
                     // the file is unreachable, this returns the current moment.
-                    var fi = Path.Combine(UserDirectory, "ft.bin");
-                    if (File.Exists(fi))
+                    var markerPath = Path.Combine(UserDirectory, "ft.bin");
+                    if (File.Exists(markerPath))
                     {
-                        return File.GetCreationTime(fi);
+                        return File.GetCreationTime(markerPath);
                     }
                 }
                 catch { }
