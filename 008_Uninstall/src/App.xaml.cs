@@ -75,7 +75,7 @@ namespace Uninstall
                             );
                 UninstallProgressVm.Instance.RegisterUninstallActions(
                     new UninstallAction(ProcessKiller.Kill),
-                    new UninstallAction(Uninstaller.Unstall)
+                    new UninstallAction(Uninstaller.Uninstall)
                     );
             }
         }

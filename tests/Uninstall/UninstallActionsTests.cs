@@ -39,7 +39,7 @@ namespace GamesGraphicsMedia.Tests.Uninstall
                     Assert.True(child.WaitForExit(10000));
                     Assert.False(other.HasExited);
 
-                    Uninstaller.Unstall(context);
+                    Uninstaller.Uninstall(context);
                     Assert.True(File.Exists(marker));
                     Assert.False(File.Exists(Path.Combine(temp.Desktop, "Demo.lnk")));
                     Assert.False(Directory.Exists(install));

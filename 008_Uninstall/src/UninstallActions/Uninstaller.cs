@@ -11,7 +11,7 @@ namespace Uninstall.UninstallActions
 {
     public static class Uninstaller
     {
-        public static void Unstall(UninstallContext context)
+        public static void Uninstall(UninstallContext context)
         {
             var productInfo = context?.ProductInfo;
             if (productInfo == null)
