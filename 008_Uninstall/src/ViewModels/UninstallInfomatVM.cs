@@ -92,18 +92,18 @@ namespace Uninstall.ViewModels
         private string GetSelectMsg()
         {
             string sendstr = "";
-            foreach (var orderinde in itemData)
+            foreach (var reason in itemData)
             {
                 //将被选中的数据进行过滤
-                if (orderinde.IsSelect)
+                if (reason.IsSelect)
                 {
                     if (!string.IsNullOrEmpty(sendstr))
                     {
-                        sendstr = sendstr + "#" + orderinde.Name;
+                        sendstr = sendstr + "#" + reason.Name;
                     }
                     else
                     {
-                        sendstr = orderinde.Name;
+                        sendstr = reason.Name;
                     }
 
                 }

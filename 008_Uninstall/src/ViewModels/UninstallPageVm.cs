@@ -65,15 +65,15 @@ namespace Uninstall.ViewModels
 
             // Shows UninstallInform in the dialog container under the token MainWindow and awaits
             // the Result of its UninstallInfomatVM; a false Result ends here without uninstalling.
-            var uninstk = await HandyControl.Controls.Dialog.Show<UninstallInform>("MainWindow")
+            var confirmed = await HandyControl.Controls.Dialog.Show<UninstallInform>("MainWindow")
                 .Initialize<UninstallInfomatVM>(v =>
                 {
                 }).GetResultAsync<bool>();
-            if (uninstk)
+            if (confirmed)
             {
                 UninstallProgressVm.Instance.Uninstall();
             }
-            return uninstk;
+            return confirmed;
         }
 
         /// <summary>
