@@ -49,7 +49,7 @@ namespace Uninstall.ViewModels
                 {
                 }
             }
-            catch (Exception x)
+            catch (Exception)
             {
             }
 
@@ -116,7 +116,7 @@ namespace Uninstall.ViewModels
             {
 
             }
-            catch (Exception x) { }
+            catch (Exception) { }
         }
 
 
