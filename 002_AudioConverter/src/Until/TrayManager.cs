@@ -67,7 +67,7 @@ namespace AudioConverter.Until
             notifyIcon.Visible = true;
 
             // 注册图标单击事件
-            notifyIcon.Click += NotifyIcon_DoubleClick;
+            notifyIcon.Click += NotifyIcon_Click;
 
             // 创建右键菜单
             CreateContextMenu();
@@ -150,7 +150,7 @@ namespace AudioConverter.Until
         /// <summary>
         /// 托盘图标单击事件处理
         /// </summary>
-        private void NotifyIcon_DoubleClick(object sender, EventArgs e)
+        private void NotifyIcon_Click(object sender, EventArgs e)
         {
             // Attached to Click in Initialize, so a click on the tray icon asks for the main
             // window.
