@@ -285,11 +285,11 @@ namespace AudioConverter.ViewModel
             bool isSucceed = await Dialog.Show<AddBiliFileInfoView>("Main").GetResultAsync<bool>();
             if (isSucceed)
             {
-                List<BilibiliVideoInfo> filePaths = BiliVideoFileInfoHelper.Instance.VideoInfos.Where(v=>v.IsSelected==true).ToList();
+                List<BilibiliVideoInfo> selectedVideos = BiliVideoFileInfoHelper.Instance.VideoInfos.Where(v=>v.IsSelected==true).ToList();
 
-                if (filePaths.Count > 0)
+                if (selectedVideos.Count > 0)
                 {
-                    AddBiliFiles(filePaths);
+                    AddBiliFiles(selectedVideos);
                 }
             }
         }
@@ -666,9 +666,9 @@ namespace AudioConverter.ViewModel
 
         private void taskQueue_Monitor(object sender, EventArgs e)
         {
-            TaskQueue _taskQueue = sender as TaskQueue;
+            TaskQueue taskQueue = sender as TaskQueue;
 
-            if (_taskQueue.CurrentTaskCount != 0)
+            if (taskQueue.CurrentTaskCount != 0)
             {
                 ConvertBtnIsEnabled = false;
             }
@@ -735,7 +735,7 @@ namespace AudioConverter.ViewModel
         /// <param name="model"></param>
         public async Task<bool> ExecuteSingleTask(AudioProcessTaskModel model)
         {
-            var Extension = System.IO.Path.GetExtension(model.SourceFilePath);
+            var extension = System.IO.Path.GetExtension(model.SourceFilePath);
             var settings = GetSettings();
 
             try
@@ -744,13 +744,13 @@ namespace AudioConverter.ViewModel
 
                 bool isSucceed = await toolUsage.StartProcess(model, settings);
 
-                AnalysisReportHelper.Report_ConvertFile(SelectCurrentTooType.ToolTypeDec, Extension, settings.OutPutExtension, isSucceed ? "成功" : "失败", "", "");
+                AnalysisReportHelper.Report_ConvertFile(SelectCurrentTooType.ToolTypeDec, extension, settings.OutPutExtension, isSucceed ? "成功" : "失败", "", "");
 
                 return isSucceed;
             }
             catch (Exception ex)
             {
-                AnalysisReportHelper.Report_ConvertFile(SelectCurrentTooType.ToolTypeDec, Extension, settings.OutPutExtension, "异常", "", ex.Message);
+                AnalysisReportHelper.Report_ConvertFile(SelectCurrentTooType.ToolTypeDec, extension, settings.OutPutExtension, "异常", "", ex.Message);
                 return false;
             }
         }
@@ -843,13 +843,13 @@ namespace AudioConverter.ViewModel
                     model._pvc.Start();
                 });
 
-                bool flag = await ExecuteSingleTask(model);
+                bool isSucceed = await ExecuteSingleTask(model);
 
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
                     model._pvc.Done();
 
-                    model.DisplayStatus = flag ? TaskState.Succeed : TaskState.Failed;
+                    model.DisplayStatus = isSucceed ? TaskState.Succeed : TaskState.Failed;
                 });
 
             });
