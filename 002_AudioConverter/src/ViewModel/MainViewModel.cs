@@ -1083,46 +1083,46 @@ namespace AudioConverter.ViewModel
         {
             #region Mp3配置
 
-            ExportTypeItem an = new ExportTypeItem("MP3", ".mp3");
-            an.BiliM4sToFormat = "libmp3lame";
-            an.SampleRateItemCollection.Add(new SampleRateItem(CUI.GetLang("ConsistentWithSourceAudio"), 0));
-            an.SampleRateItemCollection.Add(new SampleRateItem("8000HZ", 8000));
-            an.SampleRateItemCollection.Add(new SampleRateItem("11025HZ", 11025));
-            an.SampleRateItemCollection.Add(new SampleRateItem("12000HZ", 12000));
-            an.SampleRateItemCollection.Add(new SampleRateItem("16000HZ", 16000));
-            an.SampleRateItemCollection.Add(new SampleRateItem("22050HZ", 22050));
-            an.SampleRateItemCollection.Add(new SampleRateItem("24000HZ", 24000));
-            an.SampleRateItemCollection.Add(new SampleRateItem("32000HZ", 32000));
-            an.SampleRateItemCollection.Add(new SampleRateItem("44100HZ", 44100));
-            an.SampleRateItemCollection.Add(new SampleRateItem("48000HZ", 48000));
-            an.SelectedSampleRateItem = an.SampleRateItemCollection.FirstOrDefault();
+            ExportTypeItem mp3 = new ExportTypeItem("MP3", ".mp3");
+            mp3.BiliM4sToFormat = "libmp3lame";
+            mp3.SampleRateItemCollection.Add(new SampleRateItem(CUI.GetLang("ConsistentWithSourceAudio"), 0));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("8000HZ", 8000));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("11025HZ", 11025));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("12000HZ", 12000));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("16000HZ", 16000));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("22050HZ", 22050));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("24000HZ", 24000));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("32000HZ", 32000));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("44100HZ", 44100));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("48000HZ", 48000));
+            mp3.SelectedSampleRateItem = mp3.SampleRateItemCollection.FirstOrDefault();
 
-            an.ChannelItemCollection.Add(new ChannelItem(CUI.GetLang("ConsistentWithSourceAudio"), 0));
-            an.ChannelItemCollection.Add(new ChannelItem(CUI.GetLang("MonoChannel"), 1));
-            an.ChannelItemCollection.Add(new ChannelItem(CUI.GetLang("DualChannel"), 2));
-            an.SelectedChannelItem = an.ChannelItemCollection.FirstOrDefault();
+            mp3.ChannelItemCollection.Add(new ChannelItem(CUI.GetLang("ConsistentWithSourceAudio"), 0));
+            mp3.ChannelItemCollection.Add(new ChannelItem(CUI.GetLang("MonoChannel"), 1));
+            mp3.ChannelItemCollection.Add(new ChannelItem(CUI.GetLang("DualChannel"), 2));
+            mp3.SelectedChannelItem = mp3.ChannelItemCollection.FirstOrDefault();
 
-            an.QualityItemCollection.Add(new QualityItem("8kbps", 8000));
-            an.QualityItemCollection.Add(new QualityItem("16kbps", 16000));
-            an.QualityItemCollection.Add(new QualityItem("24kbps", 24000));
-            an.QualityItemCollection.Add(new QualityItem("32kbps", 32000));
-            an.QualityItemCollection.Add(new QualityItem("40kbps", 40000));
-            an.QualityItemCollection.Add(new QualityItem("48kbps", 48000));
-            an.QualityItemCollection.Add(new QualityItem("56kbps", 56000));
-            an.QualityItemCollection.Add(new QualityItem("64kbps", 64000));
-            an.QualityItemCollection.Add(new QualityItem("80kbps", 80000));
-            an.QualityItemCollection.Add(new QualityItem("96kbps", 96000));
-            an.QualityItemCollection.Add(new QualityItem("112kbps", 112000));
-            an.QualityItemCollection.Add(new QualityItem("128kbps", 128000));
-            an.QualityItemCollection.Add(new QualityItem("144kbps", 144000));
-            an.QualityItemCollection.Add(new QualityItem("160kbps", 160000));
-            an.QualityItemCollection.Add(new QualityItem("192kbps", 192000));
-            an.QualityItemCollection.Add(new QualityItem("224kbps", 224000));
-            an.QualityItemCollection.Add(new QualityItem("256kbps", 256000));
-            an.QualityItemCollection.Add(new QualityItem("320kbps", 320000));
-            an.SelectedQualityItem = an.QualityItemCollection.LastOrDefault();
+            mp3.QualityItemCollection.Add(new QualityItem("8kbps", 8000));
+            mp3.QualityItemCollection.Add(new QualityItem("16kbps", 16000));
+            mp3.QualityItemCollection.Add(new QualityItem("24kbps", 24000));
+            mp3.QualityItemCollection.Add(new QualityItem("32kbps", 32000));
+            mp3.QualityItemCollection.Add(new QualityItem("40kbps", 40000));
+            mp3.QualityItemCollection.Add(new QualityItem("48kbps", 48000));
+            mp3.QualityItemCollection.Add(new QualityItem("56kbps", 56000));
+            mp3.QualityItemCollection.Add(new QualityItem("64kbps", 64000));
+            mp3.QualityItemCollection.Add(new QualityItem("80kbps", 80000));
+            mp3.QualityItemCollection.Add(new QualityItem("96kbps", 96000));
+            mp3.QualityItemCollection.Add(new QualityItem("112kbps", 112000));
+            mp3.QualityItemCollection.Add(new QualityItem("128kbps", 128000));
+            mp3.QualityItemCollection.Add(new QualityItem("144kbps", 144000));
+            mp3.QualityItemCollection.Add(new QualityItem("160kbps", 160000));
+            mp3.QualityItemCollection.Add(new QualityItem("192kbps", 192000));
+            mp3.QualityItemCollection.Add(new QualityItem("224kbps", 224000));
+            mp3.QualityItemCollection.Add(new QualityItem("256kbps", 256000));
+            mp3.QualityItemCollection.Add(new QualityItem("320kbps", 320000));
+            mp3.SelectedQualityItem = mp3.QualityItemCollection.LastOrDefault();
 
-            ExportTypeItemCollection.Add(an);
+            ExportTypeItemCollection.Add(mp3);
 
             #endregion
 
