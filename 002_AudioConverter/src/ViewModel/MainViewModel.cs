@@ -404,12 +404,12 @@ namespace AudioConverter.ViewModel
             }
 
             // 单一所有支持的格式
-            string fileFilterStr1 = "All Support|" + string.Join(";", fFmpeg.SupportedExtensionsAll.Select(p => $"*{p}"));
+            string allSupportedFilter = "All Support|" + string.Join(";", fFmpeg.SupportedExtensionsAll.Select(p => $"*{p}"));
 
             // 单一格式
-            string fileFilterStr2 = string.Join("|", fFmpeg.SupportedExtensionsAll.Select(p => $"{p.TrimStart('.').ToUpper()}|*{p}")) + "|ALL File|*.*";
+            string singleFormatFilters = string.Join("|", fFmpeg.SupportedExtensionsAll.Select(p => $"{p.TrimStart('.').ToUpper()}|*{p}")) + "|ALL File|*.*";
 
-            FileFilterStr = fileFilterStr1 + "|" + fileFilterStr2;
+            FileFilterStr = allSupportedFilter + "|" + singleFormatFilters;
 
             AudioFileFilterStr = "Audio Files|" + string.Join(";", fFmpeg.AudioExtensions.Select(p => $"*{p}")) + "|ALL File|*.*";
 
