@@ -93,7 +93,7 @@ namespace AudioConverter.ViewModel
                 Result = false;
                 CloseAction?.Invoke();
             }, false);
-            CancelCommand = new RelayCommand(CancelMethod, false);
+            CancelCommand = new RelayCommand(ConfirmMethod, false);
             LoadedCommand = new RelayCommand(LoadedMethod, false);
             RefreshCommand = new RelayCommand(RefreshMethod, false);
             CheckAllCommand = new RelayCommand(CheckAllMethod, false);
@@ -108,7 +108,7 @@ namespace AudioConverter.ViewModel
         /// Bound to the confirm button. Result is true only when at least one video is selected: 0
         /// selected gives false, 2 selected gives true.
         /// </summary>
-        private void CancelMethod()
+        private void ConfirmMethod()
         {
             Result = true;
             if (SelectedVideosNumber == 0)
