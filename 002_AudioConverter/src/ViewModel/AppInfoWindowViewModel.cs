@@ -60,7 +60,7 @@ namespace AudioConverter.ViewModel
                     bool setResult = StartupInitializer.SetAutoStartup(true);
                     if (setResult)
                     {
-                        var markResult = StartupManager.MarkFirstInstallCompleted();
+                        StartupManager.MarkFirstInstallCompleted();
                     }
                     else
                     {
