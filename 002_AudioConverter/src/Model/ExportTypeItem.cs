@@ -16,16 +16,16 @@ namespace AudioConverter.Model
         private AudioInfoItem _audioInfoID3Item;
 
         /// <param name="name">显示名称，如 MP3</param>
-        /// <param name="desc">扩展名，如 .mp3</param>
-        public ExportTypeItem(string name, string desc)
+        /// <param name="extension">扩展名，如 .mp3</param>
+        public ExportTypeItem(string name, string extension)
         {
             Name = name;
-            Desc = desc;
+            Extension = extension;
         }
 
         public string Name { get; }
 
-        public string Desc { get; }
+        public string Extension { get; }
 
         /// <summary>
         /// 哔哩哔哩音频转为该格式所用的编码器

@@ -705,7 +705,7 @@ namespace AudioConverter.ViewModel
                 settings.SampleRate = SelectedExportTypeItem.SelectedSampleRateItem.Value;
             }
 
-            settings.OutPutExtension = SelectedExportTypeItem.Desc.ToLower();
+            settings.OutPutExtension = SelectedExportTypeItem.Extension.ToLower();
             settings.BiliM4sToFormat = SelectedExportTypeItem.BiliM4sToFormat;
 
             if (SelectCurrentTooType.ToolType == ToolTypeEnum.AudioSegmentation)
