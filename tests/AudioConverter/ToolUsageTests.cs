@@ -221,7 +221,7 @@ namespace GamesGraphicsMedia.Tests.AudioConverter
         [Fact]
         public void AddFileProgress_CancelledWhileTheLastFileIsAdded_StaysCancelled()
         {
-            var progress = new AddFileProgressViewModel { FileArgsList = { "a.mp3", "b.mp3" } };
+            var progress = new AddFileProgressViewModel { FilePaths = { "a.mp3", "b.mp3" } };
             int closes = 0;
             progress.CloseAction = () => closes++;
             progress.PropertyChanged += (sender, e) =>

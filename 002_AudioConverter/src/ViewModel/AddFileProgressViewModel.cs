@@ -1,5 +1,5 @@
 /*
- * Drives the add-files progress dialog. The caller fills FileArgsList, MainVM and CloseAction
+ * Drives the add-files progress dialog. The caller fills FilePaths, MainVM and CloseAction
  * before the view loads. LoadedMethod then passes each path to MainVM.AddFileItem one at a time,
  * awaiting each, and updates the bar and file name first. The close and cancel commands set
  * StopSign, which the loop checks before every item, then set Result and invoke CloseAction.
@@ -45,7 +45,7 @@ namespace AudioConverter.ViewModel
         /// <summary>
         /// 传入要添加的文件或者文件夹
         /// </summary>
-        public List<string> FileArgsList { get; set; } = new List<string>();
+        public List<string> FilePaths { get; set; } = new List<string>();
 
         /// <summary>
         /// 是否停止
@@ -81,12 +81,12 @@ namespace AudioConverter.ViewModel
 
         private async void LoadedMethod()
         {
-            int total = FileArgsList.Count;
+            int total = FilePaths.Count;
             int current = 0;
             // StopSign starts true, so only this reset lets the loop run; a close before load
             // keeps it set.
             StopSign = false;
-            foreach (var item in FileArgsList)
+            foreach (var item in FilePaths)
             {
                 // A stop takes effect only between items, after the add that is already awaited
                 // has finished.

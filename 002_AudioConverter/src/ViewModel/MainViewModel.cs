@@ -528,7 +528,7 @@ namespace AudioConverter.ViewModel
                     return;
                 }
                
-                AddFileProgressView addFileProgressView = new AddFileProgressView(new AddFileProgressViewModel() { FileArgsList = files,MainVM = this });
+                AddFileProgressView addFileProgressView = new AddFileProgressView(new AddFileProgressViewModel() { FilePaths = files,MainVM = this });
                 await Dialog.Show(addFileProgressView, "Main").GetResultAsync<bool>();
             }
             catch (Exception ex)
