@@ -208,7 +208,7 @@ namespace AudioConverter.ViewModel
             }
         }
 
-        public TaskQueue _taskQueue { get; set; }
+        public TaskQueue TaskQueue { get; set; }
 
         public int ClickNum { get; set; } = 0;
 
@@ -263,11 +263,11 @@ namespace AudioConverter.ViewModel
 
             r_uacDroper.Register(System.Windows.Application.Current.MainWindow);
             r_uacDroper.Drop += UACDroper_Drop;
-            _taskQueue = new TaskQueue();
-            _taskQueue.MaxThreadCount = 5;
-            _taskQueue.MinThreadCount = 1;
-            _taskQueue.Monitor -= taskQueue_Monitor;
-            _taskQueue.Monitor += taskQueue_Monitor;
+            TaskQueue = new TaskQueue();
+            TaskQueue.MaxThreadCount = 5;
+            TaskQueue.MinThreadCount = 1;
+            TaskQueue.Monitor -= taskQueue_Monitor;
+            TaskQueue.Monitor += taskQueue_Monitor;
 
             AudioProcessTaskCollection.CollectionChanged -= AudioProcessTaskCollection_CollectionChanged;
             AudioProcessTaskCollection.CollectionChanged += AudioProcessTaskCollection_CollectionChanged;
@@ -809,7 +809,7 @@ namespace AudioConverter.ViewModel
             {
                 PayHelper.Instance.ShowVipView("单个转换", "Main");
 
-                _taskQueue.Clear();
+                TaskQueue.Clear();
 
             }
             else
@@ -863,7 +863,7 @@ namespace AudioConverter.ViewModel
             if (!VerifyAvailability())
             {
                 PayHelper.Instance.ShowVipView("全部转换", "Main");
-                _taskQueue.Clear();
+                TaskQueue.Clear();
 
             }
             else
@@ -890,7 +890,7 @@ namespace AudioConverter.ViewModel
                 foreach (AudioProcessTaskModel item in AudioProcessTaskCollection)
                 {
 
-                    _taskQueue.Add(new TaskAction((p) =>
+                    TaskQueue.Add(new TaskAction((p) =>
                     {
                         // Holds the queue's worker until the conversion ends, so at most MaxThreadCount run at once.
                         Convert(item).Wait();
