@@ -208,7 +208,7 @@ namespace AudioConverter.ViewModel
             }
         }
 
-        public TaskQueue _taskQueue { get; set; }
+        public TaskQueue TaskQueue { get; set; }
 
         public int ClickNum { get; set; } = 0;
 
@@ -263,11 +263,11 @@ namespace AudioConverter.ViewModel
 
             r_uacDroper.Register(System.Windows.Application.Current.MainWindow);
             r_uacDroper.Drop += UACDroper_Drop;
-            _taskQueue = new TaskQueue();
-            _taskQueue.MaxThreadCount = 5;
-            _taskQueue.MinThreadCount = 1;
-            _taskQueue.Monitor -= taskQueue_Monitor;
-            _taskQueue.Monitor += taskQueue_Monitor;
+            TaskQueue = new TaskQueue();
+            TaskQueue.MaxThreadCount = 5;
+            TaskQueue.MinThreadCount = 1;
+            TaskQueue.Monitor -= taskQueue_Monitor;
+            TaskQueue.Monitor += taskQueue_Monitor;
 
             AudioProcessTaskCollection.CollectionChanged -= AudioProcessTaskCollection_CollectionChanged;
             AudioProcessTaskCollection.CollectionChanged += AudioProcessTaskCollection_CollectionChanged;
@@ -285,11 +285,11 @@ namespace AudioConverter.ViewModel
             bool isSucceed = await Dialog.Show<AddBiliFileInfoView>("Main").GetResultAsync<bool>();
             if (isSucceed)
             {
-                List<BilibiliVideoInfo> filePaths = BiliVideoFileInfoHelper.Instance.VideoInfos.Where(v=>v.IsSelected==true).ToList();
+                List<BilibiliVideoInfo> selectedVideos = BiliVideoFileInfoHelper.Instance.VideoInfos.Where(v=>v.IsSelected==true).ToList();
 
-                if (filePaths.Count > 0)
+                if (selectedVideos.Count > 0)
                 {
-                    AddBiliFiles(filePaths);
+                    AddBiliFiles(selectedVideos);
                 }
             }
         }
@@ -404,12 +404,12 @@ namespace AudioConverter.ViewModel
             }
 
             // 单一所有支持的格式
-            string fileFilterStr1 = "All Support|" + string.Join(";", fFmpeg.SupportedExtensionsAll.Select(p => $"*{p}"));
+            string allSupportedFilter = "All Support|" + string.Join(";", fFmpeg.SupportedExtensionsAll.Select(p => $"*{p}"));
 
             // 单一格式
-            string fileFilterStr2 = string.Join("|", fFmpeg.SupportedExtensionsAll.Select(p => $"{p.TrimStart('.').ToUpper()}|*{p}")) + "|ALL File|*.*";
+            string singleFormatFilters = string.Join("|", fFmpeg.SupportedExtensionsAll.Select(p => $"{p.TrimStart('.').ToUpper()}|*{p}")) + "|ALL File|*.*";
 
-            FileFilterStr = fileFilterStr1 + "|" + fileFilterStr2;
+            FileFilterStr = allSupportedFilter + "|" + singleFormatFilters;
 
             AudioFileFilterStr = "Audio Files|" + string.Join(";", fFmpeg.AudioExtensions.Select(p => $"*{p}")) + "|ALL File|*.*";
 
@@ -528,7 +528,7 @@ namespace AudioConverter.ViewModel
                     return;
                 }
                
-                AddFileProgressView addFileProgressView = new AddFileProgressView(new AddFileProgressViewModel() { FileArgsList = files,MainVM = this });
+                AddFileProgressView addFileProgressView = new AddFileProgressView(new AddFileProgressViewModel() { FilePaths = files,MainVM = this });
                 await Dialog.Show(addFileProgressView, "Main").GetResultAsync<bool>();
             }
             catch (Exception ex)
@@ -666,9 +666,9 @@ namespace AudioConverter.ViewModel
 
         private void taskQueue_Monitor(object sender, EventArgs e)
         {
-            TaskQueue _taskQueue = sender as TaskQueue;
+            TaskQueue taskQueue = sender as TaskQueue;
 
-            if (_taskQueue.CurrentTaskCount != 0)
+            if (taskQueue.CurrentTaskCount != 0)
             {
                 ConvertBtnIsEnabled = false;
             }
@@ -705,7 +705,7 @@ namespace AudioConverter.ViewModel
                 settings.SampleRate = SelectedExportTypeItem.SelectedSampleRateItem.Value;
             }
 
-            settings.OutPutExtension = SelectedExportTypeItem.Desc.ToLower();
+            settings.OutPutExtension = SelectedExportTypeItem.Extension.ToLower();
             settings.BiliM4sToFormat = SelectedExportTypeItem.BiliM4sToFormat;
 
             if (SelectCurrentTooType.ToolType == ToolTypeEnum.AudioSegmentation)
@@ -735,7 +735,7 @@ namespace AudioConverter.ViewModel
         /// <param name="model"></param>
         public async Task<bool> ExecuteSingleTask(AudioProcessTaskModel model)
         {
-            var Extension = System.IO.Path.GetExtension(model.SourceFilePath);
+            var extension = System.IO.Path.GetExtension(model.SourceFilePath);
             var settings = GetSettings();
 
             try
@@ -744,13 +744,13 @@ namespace AudioConverter.ViewModel
 
                 bool isSucceed = await toolUsage.StartProcess(model, settings);
 
-                AnalysisReportHelper.Report_ConvertFile(SelectCurrentTooType.ToolTypeDec, Extension, settings.OutPutExtension, isSucceed ? "成功" : "失败", "", "");
+                AnalysisReportHelper.Report_ConvertFile(SelectCurrentTooType.ToolTypeDec, extension, settings.OutPutExtension, isSucceed ? "成功" : "失败", "", "");
 
                 return isSucceed;
             }
             catch (Exception ex)
             {
-                AnalysisReportHelper.Report_ConvertFile(SelectCurrentTooType.ToolTypeDec, Extension, settings.OutPutExtension, "异常", "", ex.Message);
+                AnalysisReportHelper.Report_ConvertFile(SelectCurrentTooType.ToolTypeDec, extension, settings.OutPutExtension, "异常", "", ex.Message);
                 return false;
             }
         }
@@ -809,7 +809,7 @@ namespace AudioConverter.ViewModel
             {
                 PayHelper.Instance.ShowVipView("单个转换", "Main");
 
-                _taskQueue.Clear();
+                TaskQueue.Clear();
 
             }
             else
@@ -843,13 +843,13 @@ namespace AudioConverter.ViewModel
                     model._pvc.Start();
                 });
 
-                bool flag = await ExecuteSingleTask(model);
+                bool isSucceed = await ExecuteSingleTask(model);
 
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
                     model._pvc.Done();
 
-                    model.DisplayStatus = flag ? TaskState.Succeed : TaskState.Failed;
+                    model.DisplayStatus = isSucceed ? TaskState.Succeed : TaskState.Failed;
                 });
 
             });
@@ -863,7 +863,7 @@ namespace AudioConverter.ViewModel
             if (!VerifyAvailability())
             {
                 PayHelper.Instance.ShowVipView("全部转换", "Main");
-                _taskQueue.Clear();
+                TaskQueue.Clear();
 
             }
             else
@@ -890,7 +890,7 @@ namespace AudioConverter.ViewModel
                 foreach (AudioProcessTaskModel item in AudioProcessTaskCollection)
                 {
 
-                    _taskQueue.Add(new TaskAction((p) =>
+                    TaskQueue.Add(new TaskAction((p) =>
                     {
                         // Holds the queue's worker until the conversion ends, so at most MaxThreadCount run at once.
                         Convert(item).Wait();
@@ -1083,46 +1083,46 @@ namespace AudioConverter.ViewModel
         {
             #region Mp3配置
 
-            ExportTypeItem an = new ExportTypeItem("MP3", ".mp3");
-            an.BiliM4sToFormat = "libmp3lame";
-            an.SampleRateItemCollection.Add(new SampleRateItem(CUI.GetLang("ConsistentWithSourceAudio"), 0));
-            an.SampleRateItemCollection.Add(new SampleRateItem("8000HZ", 8000));
-            an.SampleRateItemCollection.Add(new SampleRateItem("11025HZ", 11025));
-            an.SampleRateItemCollection.Add(new SampleRateItem("12000HZ", 12000));
-            an.SampleRateItemCollection.Add(new SampleRateItem("16000HZ", 16000));
-            an.SampleRateItemCollection.Add(new SampleRateItem("22050HZ", 22050));
-            an.SampleRateItemCollection.Add(new SampleRateItem("24000HZ", 24000));
-            an.SampleRateItemCollection.Add(new SampleRateItem("32000HZ", 32000));
-            an.SampleRateItemCollection.Add(new SampleRateItem("44100HZ", 44100));
-            an.SampleRateItemCollection.Add(new SampleRateItem("48000HZ", 48000));
-            an.SelectedSampleRateItem = an.SampleRateItemCollection.FirstOrDefault();
+            ExportTypeItem mp3 = new ExportTypeItem("MP3", ".mp3");
+            mp3.BiliM4sToFormat = "libmp3lame";
+            mp3.SampleRateItemCollection.Add(new SampleRateItem(CUI.GetLang("ConsistentWithSourceAudio"), 0));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("8000HZ", 8000));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("11025HZ", 11025));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("12000HZ", 12000));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("16000HZ", 16000));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("22050HZ", 22050));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("24000HZ", 24000));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("32000HZ", 32000));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("44100HZ", 44100));
+            mp3.SampleRateItemCollection.Add(new SampleRateItem("48000HZ", 48000));
+            mp3.SelectedSampleRateItem = mp3.SampleRateItemCollection.FirstOrDefault();
 
-            an.ChannelItemCollection.Add(new ChannelItem(CUI.GetLang("ConsistentWithSourceAudio"), 0));
-            an.ChannelItemCollection.Add(new ChannelItem(CUI.GetLang("MonoChannel"), 1));
-            an.ChannelItemCollection.Add(new ChannelItem(CUI.GetLang("DualChannel"), 2));
-            an.SelectedChannelItem = an.ChannelItemCollection.FirstOrDefault();
+            mp3.ChannelItemCollection.Add(new ChannelItem(CUI.GetLang("ConsistentWithSourceAudio"), 0));
+            mp3.ChannelItemCollection.Add(new ChannelItem(CUI.GetLang("MonoChannel"), 1));
+            mp3.ChannelItemCollection.Add(new ChannelItem(CUI.GetLang("DualChannel"), 2));
+            mp3.SelectedChannelItem = mp3.ChannelItemCollection.FirstOrDefault();
 
-            an.QualityItemCollection.Add(new QualityItem("8kbps", 8000));
-            an.QualityItemCollection.Add(new QualityItem("16kbps", 16000));
-            an.QualityItemCollection.Add(new QualityItem("24kbps", 24000));
-            an.QualityItemCollection.Add(new QualityItem("32kbps", 32000));
-            an.QualityItemCollection.Add(new QualityItem("40kbps", 40000));
-            an.QualityItemCollection.Add(new QualityItem("48kbps", 48000));
-            an.QualityItemCollection.Add(new QualityItem("56kbps", 56000));
-            an.QualityItemCollection.Add(new QualityItem("64kbps", 64000));
-            an.QualityItemCollection.Add(new QualityItem("80kbps", 80000));
-            an.QualityItemCollection.Add(new QualityItem("96kbps", 96000));
-            an.QualityItemCollection.Add(new QualityItem("112kbps", 112000));
-            an.QualityItemCollection.Add(new QualityItem("128kbps", 128000));
-            an.QualityItemCollection.Add(new QualityItem("144kbps", 144000));
-            an.QualityItemCollection.Add(new QualityItem("160kbps", 160000));
-            an.QualityItemCollection.Add(new QualityItem("192kbps", 192000));
-            an.QualityItemCollection.Add(new QualityItem("224kbps", 224000));
-            an.QualityItemCollection.Add(new QualityItem("256kbps", 256000));
-            an.QualityItemCollection.Add(new QualityItem("320kbps", 320000));
-            an.SelectedQualityItem = an.QualityItemCollection.LastOrDefault();
+            mp3.QualityItemCollection.Add(new QualityItem("8kbps", 8000));
+            mp3.QualityItemCollection.Add(new QualityItem("16kbps", 16000));
+            mp3.QualityItemCollection.Add(new QualityItem("24kbps", 24000));
+            mp3.QualityItemCollection.Add(new QualityItem("32kbps", 32000));
+            mp3.QualityItemCollection.Add(new QualityItem("40kbps", 40000));
+            mp3.QualityItemCollection.Add(new QualityItem("48kbps", 48000));
+            mp3.QualityItemCollection.Add(new QualityItem("56kbps", 56000));
+            mp3.QualityItemCollection.Add(new QualityItem("64kbps", 64000));
+            mp3.QualityItemCollection.Add(new QualityItem("80kbps", 80000));
+            mp3.QualityItemCollection.Add(new QualityItem("96kbps", 96000));
+            mp3.QualityItemCollection.Add(new QualityItem("112kbps", 112000));
+            mp3.QualityItemCollection.Add(new QualityItem("128kbps", 128000));
+            mp3.QualityItemCollection.Add(new QualityItem("144kbps", 144000));
+            mp3.QualityItemCollection.Add(new QualityItem("160kbps", 160000));
+            mp3.QualityItemCollection.Add(new QualityItem("192kbps", 192000));
+            mp3.QualityItemCollection.Add(new QualityItem("224kbps", 224000));
+            mp3.QualityItemCollection.Add(new QualityItem("256kbps", 256000));
+            mp3.QualityItemCollection.Add(new QualityItem("320kbps", 320000));
+            mp3.SelectedQualityItem = mp3.QualityItemCollection.LastOrDefault();
 
-            ExportTypeItemCollection.Add(an);
+            ExportTypeItemCollection.Add(mp3);
 
             #endregion
 
