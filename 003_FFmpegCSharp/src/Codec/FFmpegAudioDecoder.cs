@@ -49,7 +49,7 @@ namespace FFmpegCSharp.Codec
         private int _outputSampleRate;
         private int _outputChannels;
         private AVChannelLayout _outputChannelLayout;
-        private int _outputBitsPreSample;
+        private int _outputBitsPerSample;
         private int _outputBlockAlign;
         private int _outputAverageBytesPerSecond;
         private AVSampleFormat _outputSampleFormat;
@@ -91,7 +91,7 @@ namespace FFmpegCSharp.Codec
         public AVSampleFormat OutputSampleFormat => _outputSampleFormat;
         public int OutputAverageBytesPerSecond => _outputAverageBytesPerSecond;
         public int OutputBlockAlign => _outputBlockAlign;
-        public int OutputBitsPreSample => _outputBitsPreSample;
+        public int OutputBitsPerSample => _outputBitsPerSample;
 
         /// <summary>
         /// Points into the format context's own dictionary and is only valid while that context is
@@ -196,19 +196,19 @@ namespace FFmpegCSharp.Codec
                 var inputAudioStream = _inputAudioStream = formatContext->streams[streamIndex];
 
                 //输入的音频解码器
-                var codedCtx = _codecContext = ffmpeg.avcodec_alloc_context3(decoder);
+                var codecContext = _codecContext = ffmpeg.avcodec_alloc_context3(decoder);
                 // Stream parameters must be copied into the codec context before avcodec_open2, or
                 // the decoder would open without the stream's sample rate and layout.
-                result = ffmpeg.avcodec_parameters_to_context(codedCtx, inputAudioStream->codecpar);
+                result = ffmpeg.avcodec_parameters_to_context(codecContext, inputAudioStream->codecpar);
                 if (result < 0)
                 {
                     throw new FFmpegAudioDecodeException(nameof(ffmpeg.avcodec_parameters_to_context), result);
                 }
 
                 // Lets the decoder move a frame's time past the samples it skips.
-                codedCtx->pkt_timebase = inputAudioStream->time_base;
+                codecContext->pkt_timebase = inputAudioStream->time_base;
 
-                result = ffmpeg.avcodec_open2(codedCtx, decoder, null);
+                result = ffmpeg.avcodec_open2(codecContext, decoder, null);
                 if (result < 0)
                 {
                     throw new FFmpegAudioDecodeException(nameof(ffmpeg.avcodec_open2), result);
@@ -307,8 +307,8 @@ namespace FFmpegCSharp.Codec
             _outputChannelLayout = channelLayout;
             // Example: 44,100 Hz, 2 channels, 16-bit signed gives 2 bytes → 16 bits, block align 2
             // × 2 = 4, and 44,100 × 4 = 176,400 bytes per second.
-            _outputBitsPreSample = ffmpeg.av_get_bytes_per_sample(_outputSampleFormat) * 8;
-            _outputBlockAlign = outputChannels * (_outputBitsPreSample / 8);
+            _outputBitsPerSample = ffmpeg.av_get_bytes_per_sample(_outputSampleFormat) * 8;
+            _outputBlockAlign = outputChannels * (_outputBitsPerSample / 8);
             _outputAverageBytesPerSecond = _outputSampleRate * _outputBlockAlign;
         }
 

@@ -83,7 +83,7 @@ namespace FFmpegCSharp.Streams
                 _decoderSettings.OutputChannels = _naudioOutputChannels;
                 _decoderSettings.OutputSampleFormat = _naudioOutputSampleFormat;
                 _decoder.SetOutputFormat(_decoderSettings);
-                _waveFormat = WaveFormat.CreateCustomFormat(waveFormat, _decoder.OutputSampleRate, _decoder.OutputChannels, _decoder.OutputAverageBytesPerSecond, _decoder.OutputBlockAlign, _decoder.OutputBitsPreSample);
+                _waveFormat = WaveFormat.CreateCustomFormat(waveFormat, _decoder.OutputSampleRate, _decoder.OutputChannels, _decoder.OutputAverageBytesPerSecond, _decoder.OutputBlockAlign, _decoder.OutputBitsPerSample);
             }
         }
 
