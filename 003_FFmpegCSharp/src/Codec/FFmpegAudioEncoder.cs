@@ -51,18 +51,18 @@ namespace FFmpegCSharp.Codec
             }
             else
             {
-                double x = ctx.pts / (double)ctx.decoder.OutputSampleRate / ctx.decoder.TotalTime.TotalSeconds;
+                double fraction = ctx.pts / (double)ctx.decoder.OutputSampleRate / ctx.decoder.TotalTime.TotalSeconds;
 
-                if (x < 0)
+                if (fraction < 0)
                 {
-                    x = 0;
+                    fraction = 0;
                 }
-                else if (x >= 1)
+                else if (fraction >= 1)
                 {
-                    x = 0.99;
+                    fraction = 0.99;
                 }
 
-                newProgress = Math.Round(x * 100.0, 1);
+                newProgress = Math.Round(fraction * 100.0, 1);
             }
 
             if (newProgress != ctx.progress)
@@ -209,9 +209,7 @@ namespace FFmpegCSharp.Codec
                         break; //  写到音频缓冲区中的帧足够了
                 }
 
-                int _availableFrameSize = 0;
-
-                while ((_availableFrameSize = ffmpeg.av_audio_fifo_size(ctx.audioFifo)) >=
+                while (ffmpeg.av_audio_fifo_size(ctx.audioFifo) >=
                        ctx.outputCodecContext->frame_size)
                 {
                     ret = ffmpeg.av_audio_fifo_read(ctx.audioFifo, (void**)ctx.outputFrame->extended_data,
