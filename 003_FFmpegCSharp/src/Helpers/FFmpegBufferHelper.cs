@@ -12,18 +12,18 @@ namespace FFmpegCSharp.Helpers
                 return null;
             }
 
-            int disLenth = 0;
+            int length = 0;
             while (true)
             {
-                byte item = ptr[disLenth];
+                byte item = ptr[length];
                 if (item == default)
                 {
                     break;
                 }
-                disLenth++;
+                length++;
             }
 
-            return Encoding.UTF8.GetString(ptr, disLenth);
+            return Encoding.UTF8.GetString(ptr, length);
         }
 
         public static string GetFFmpegErrorMessage(int code)
@@ -45,7 +45,7 @@ namespace FFmpegCSharp.Helpers
                     return;
                 }
             }
-            sampleFormat = (AVSampleFormat)(*codec->sample_fmts);
+            sampleFormat = *codec->sample_fmts;
         }
     }
 }
