@@ -2,7 +2,7 @@
  * Starts the conversion tool as a child process with its standard streams redirected. A background
  * task then reads its error stream line by line. Each line is matched against, in order: the
  * overwrite prompt, input duration, progress, completion summary and conversion failure. From
- * these the class raises ProgressChanged, OutputFileExistsNotity and Error events. Every line is
+ * these the class raises ProgressChanged, OutputFileExistsNotify and Error events. Every line is
  * also kept so that a failure message can be assembled from earlier output. Run returns as soon as
  * the process starts, and Wait blocks until it exits and its output is read.
  */
@@ -38,7 +38,7 @@ namespace FFmpegCSharp.Commands {
         public Exception? LastError { get; private set; }
 
         public event EventHandler<FFmpegProgressChangedEventArgs>? ProgressChanged;
-        public event EventHandler<FFmpegOutputFileExistsNotityEventArgs>? OutputFileExistsNotity;
+        public event EventHandler<FFmpegOutputFileExistsNotityEventArgs>? OutputFileExistsNotify;
         public event EventHandler<FFmpegErrorEventArgs>? Error;
 
         private void OnProgressChanged(double progress) {
@@ -49,10 +49,10 @@ namespace FFmpegCSharp.Commands {
         /// The handler decides by setting Overwrite on the shared args object. If no handler is
         /// attached, the value read back is whatever the args object starts with.
         /// </summary>
-        private void OnOutputFileExistsNotity(out bool overrite) {
-            var msg = new FFmpegOutputFileExistsNotityEventArgs();
-            OutputFileExistsNotity?.Invoke(this, msg);
-            overrite = msg.Overwrite;
+        private void OnOutputFileExistsNotify(out bool overwrite) {
+            var args = new FFmpegOutputFileExistsNotityEventArgs();
+            OutputFileExistsNotify?.Invoke(this, args);
+            overwrite = args.Overwrite;
         }
 
         private void OnError(Exception ex) {
@@ -224,9 +224,9 @@ namespace FFmpegCSharp.Commands {
         private bool AnalyseOutput_Overwrite(string line) {
             //File ‘output.mp4’ already exists. Overwrite? [y/N]
             if (line.Contains("[y/N]")) {
-                OnOutputFileExistsNotity(out var overrite);
+                OnOutputFileExistsNotify(out var overwrite);
 
-                if (overrite)
+                if (overwrite)
                     SendYes();
                 else if (IsRunning)
                     _process!.StandardInput.WriteLine("n");
@@ -310,8 +310,8 @@ namespace FFmpegCSharp.Commands {
             ////[dash @ 000001730160fbc0] Conversion failed!
 
             if (line.StartsWith("Conversion failed")) {
-                var user_msg = GetErrorMessage();
-                OnError(new FFmpegProcessException(user_msg));
+                var message = GetErrorMessage();
+                OnError(new FFmpegProcessException(message));
 
                 return true;
             }
@@ -354,32 +354,31 @@ namespace FFmpegCSharp.Commands {
             //\r\nframe=    0 fps=0.0 q=0.0 Lsize=       0kB time=00:00:00.00 bitrate=N/A speed=   0x    \r\n[out#0/null @ 000001bb0bbf8b40] video:0kB audio:0kB subtitle:0kB other streams:0kB global headers:0kB muxing overhead: unknown\r\n[vf#0:0  @ 000001bb0aeeb040] Task finished with error code: -22 (Invalid argument)\r\n[vf#0:0  @ 000001bb0aeeb040] Nothing was written into output file, because at least one of its streams received no packets.\r\n\r\n
 
 
-            var userMessage1 = _outputMessages.FirstOrDefault(p => p.StartsWith("[out#0/"));
+            var outputLine = _outputMessages.FirstOrDefault(p => p.StartsWith("[out#0/"));
             // Uses the first line tagged with "[out#0/" to learn the output muxer's name.
-            if (userMessage1 == null)
+            if (outputLine == null)
                 return "Conversion failed!";
 
             // Takes the text between "[out#0/" and the "@", then trims it. For example,
             // "[out#0/mp4 @ addr] ..." yields "mp4".
-            var ext = Regex.Match(userMessage1, @"(?<=(\[out#0/)).*?\s(?=(@))").Value?.Trim();
-            if (string.IsNullOrWhiteSpace(ext))
+            var muxer = Regex.Match(outputLine, @"(?<=(\[out#0/)).*?\s(?=(@))").Value?.Trim();
+            if (string.IsNullOrWhiteSpace(muxer))
                 return "Conversion failed!";
 
             // Collects lines written by that muxer directly, meaning lines starting with "[mp4 @
             // ". Any empty step along the way falls back to the generic failure text.
-            var items = _outputMessages.Where(p => p.StartsWith("[" + ext + " @ "));
+            var items = _outputMessages.Where(p => p.StartsWith("[" + muxer + " @ "));
             if (items.Count() == 0)
                 return "Conversion failed!";
 
             // Keeps only the text after the closing bracket of each tag.
-            items = items.Select(p => Regex.Match(p, @"(?<=(\[" + ext + @" @ .*])).*").Value?.Trim());
+            items = items.Select(p => Regex.Match(p, @"(?<=(\[" + muxer + @" @ .*])).*").Value?.Trim());
             if (items.Count() == 0)
                 return "Conversion failed!";
 
             // The muxer lines are joined in reverse, newest first. For example, "A" then "B" gives
             // "B. A".
-            var userMessage = string.Join(". ", items.Reverse());
-            return userMessage;
+            return string.Join(". ", items.Reverse());
         }
     }
 }

@@ -16,32 +16,32 @@ namespace FFmpegCSharp.Commands
 
             commandBuilder(builder);
 
-            FFmpegProcess processer = new FFmpegProcess();
+            FFmpegProcess process = new FFmpegProcess();
 
             try
             {
-                processer.ProgressChanged += (s, e) =>
+                process.ProgressChanged += (s, e) =>
                 {
                     progressCallback?.Invoke(e.Value);
                 };
-                processer.OutputFileExistsNotity += (s, e) =>
+                process.OutputFileExistsNotify += (s, e) =>
                 {
                     e.Overwrite = outputFileExistsCallback?.Invoke() ?? false;
                 };
-                processer.Error += (s, e) =>
+                process.Error += (s, e) =>
                 {
                     errorCallback?.Invoke(e.Exception);
                 };
 
-                processer.Run(builder.BuildCommand());
+                process.Run(builder.BuildCommand());
             }
             catch
             {
-                processer.Close();
+                process.Close();
                 throw;
             }
 
-            return processer;
+            return process;
         }
 
         public static Task<FFmpegProcess> ConvertAsync(Action<FFmpegCommandBuilder> commandBuilder,
@@ -51,11 +51,11 @@ namespace FFmpegCSharp.Commands
         {
             return Task.Run(() =>
             {
-                var processer = Convert(commandBuilder, progressCallback, errorCallback, outputFileExistsCallback);
+                var process = Convert(commandBuilder, progressCallback, errorCallback, outputFileExistsCallback);
 
-                processer.Wait();
+                process.Wait();
 
-                return processer;
+                return process;
             });
         }
     }
