@@ -10,7 +10,7 @@ namespace FFmpegCSharp.Commands
     {
         private readonly List<string> r_inputFiles = new List<string>();
         private readonly Dictionary<string, string> r_args = new Dictionary<string, string>();
-        private readonly Dictionary<string, Func<string>> r_args2 = new Dictionary<string, Func<string>>();
+        private readonly Dictionary<string, Func<string>> r_argBuilders = new Dictionary<string, Func<string>>();
         private string _outputFile;
 
         public void Clear()
@@ -18,7 +18,7 @@ namespace FFmpegCSharp.Commands
             _outputFile = null;
             r_inputFiles.Clear();
             r_args.Clear();
-            r_args2.Clear();
+            r_argBuilders.Clear();
         }
 
         public FFmpegCommandBuilder Input(string path)
@@ -41,7 +41,7 @@ namespace FFmpegCSharp.Commands
 
         public FFmpegCommandBuilder SetArg(string name, Func<string> valueBuilder)
         {
-            r_args2[name] = valueBuilder;
+            r_argBuilders[name] = valueBuilder;
             return this;
         }
 
@@ -77,30 +77,30 @@ namespace FFmpegCSharp.Commands
                 int n = r_inputFiles.Count;
                 int v = types.HasFlag(StreamType.Video) ? 1 : 0;
                 int a = types.HasFlag(StreamType.Audio) ? 1 : 0;
-                StringBuilder vaVal = new StringBuilder();
+                StringBuilder filter = new StringBuilder();
                 if (v == 1 && a == 1)
                 {
                     for (int i = 0; i < r_inputFiles.Count; i++)
                     {
-                        vaVal.Append($"[{i}:v][{i}:a]");
+                        filter.Append($"[{i}:v][{i}:a]");
                     }
                 }
                 else if (v == 1)
                 {
                     for (int i = 0; i < r_inputFiles.Count; i++)
                     {
-                        vaVal.Append($"[{i}:v]");
+                        filter.Append($"[{i}:v]");
                     }
                 }
                 else if (a == 1)
                 {
                     for (int i = 0; i < r_inputFiles.Count; i++)
                     {
-                        vaVal.Append($"[{i}:a]");
+                        filter.Append($"[{i}:a]");
                     }
                 }
-                vaVal.Append($"concat=n={n}:v={v}:a={a}[out]");
-                return vaVal.ToString();
+                filter.Append($"concat=n={n}:v={v}:a={a}[out]");
+                return filter.ToString();
             });
             return SetArg("-map", () => "[out]");
         }
@@ -121,9 +121,9 @@ namespace FFmpegCSharp.Commands
                 throw new FileNotFoundException("OutputFile");
             }
             var args = r_args.Select(p => BuildKeyValue(p.Key, p.Value));
-            var args2 = r_args2.Select(p => BuildKeyValue(p.Key, p.Value?.Invoke()));
+            var builtArgs = r_argBuilders.Select(p => BuildKeyValue(p.Key, p.Value?.Invoke()));
             var inputFiles = r_inputFiles.Select(p => $@"-i ""{p}""");
-            return string.Join(" ", inputFiles) + " " + string.Join(" ", args) + " " + string.Join(" ", args2) + $@" ""{_outputFile}""";
+            return string.Join(" ", inputFiles) + " " + string.Join(" ", args) + " " + string.Join(" ", builtArgs) + $@" ""{_outputFile}""";
         }
 
         private string BuildKeyValue(string key, string value)
