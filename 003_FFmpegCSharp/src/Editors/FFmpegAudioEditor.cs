@@ -24,7 +24,7 @@ namespace FFmpegCSharp.Editors
         public string TempAudioDirectory { get; set; } = @"d:\Users\pritalix\Music\Temps";
 
         private readonly object r_lockObj = new object();
-        private readonly Stack<IAudioTransaction> r_bakcTrans = new Stack<IAudioTransaction>();
+        private readonly Stack<IAudioTransaction> r_backTrans = new Stack<IAudioTransaction>();
         private readonly Stack<IAudioTransaction> r_forwardTrans = new Stack<IAudioTransaction>();
         private int _tempAudioIndex;
 
@@ -38,7 +38,7 @@ namespace FFmpegCSharp.Editors
         /// 是否存在操作，可以撤销
         /// Whether there is an operation that can be undone
         /// </summary>
-        public bool CanUndo => r_bakcTrans.Count > 0;
+        public bool CanUndo => r_backTrans.Count > 0;
 
         /// <summary>
         /// 当可否恢复改变时发生 | It occurs when it is possible to recover the change
@@ -75,7 +75,7 @@ namespace FFmpegCSharp.Editors
             }
             trans.BindingStream(AudioStream);
             AudioStream = trans.Do(new AudioTransactionContext(this));
-            r_bakcTrans.Push(trans);
+            r_backTrans.Push(trans);
             var list = r_forwardTrans.ToArray();
             r_forwardTrans.Clear();
             foreach (IAudioTransaction tran in list)
@@ -98,7 +98,7 @@ namespace FFmpegCSharp.Editors
                 return null;
             }
             Stop();
-            IAudioTransaction trans = r_bakcTrans.Pop();
+            IAudioTransaction trans = r_backTrans.Pop();
             AudioStream = trans.Undo(new AudioTransactionContext(this));
             r_forwardTrans.Push(trans);
             OnCanUndoChanged();
@@ -120,7 +120,7 @@ namespace FFmpegCSharp.Editors
             Stop();
             IAudioTransaction trans = r_forwardTrans.Pop();
             AudioStream = trans.Do(new AudioTransactionContext(this));
-            r_bakcTrans.Push(trans);
+            r_backTrans.Push(trans);
             OnCanUndoChanged();
             OnCanRedoChanged();
             return trans;
@@ -134,19 +134,19 @@ namespace FFmpegCSharp.Editors
         {
             if (r_forwardTrans.Count > 0)
             {
-                var tran1 = r_forwardTrans.ToArray();
+                var forwardTrans = r_forwardTrans.ToArray();
                 r_forwardTrans.Clear();
-                foreach (IAudioTransaction tran in tran1)
+                foreach (IAudioTransaction tran in forwardTrans)
                 {
                     tran.Dispose();
                 }
             }
-            if (r_bakcTrans.Count > 0)
+            if (r_backTrans.Count > 0)
             {
-                var tran2 = r_bakcTrans.ToArray();
-                var newStream = tran2.Last().Undo(new AudioTransactionContext(this));
-                r_bakcTrans.Clear();
-                foreach (IAudioTransaction tran in tran2)
+                var backTrans = r_backTrans.ToArray();
+                var newStream = backTrans.Last().Undo(new AudioTransactionContext(this));
+                r_backTrans.Clear();
+                foreach (IAudioTransaction tran in backTrans)
                 {
                     tran.Dispose();
                 }
@@ -212,7 +212,7 @@ namespace FFmpegCSharp.Editors
 
         public void Save(string fileName)
         {
-            FFmpegAudioEncoder.Encode((IAudioDecoder)AudioStream.Clone(), null, fileName, null, null);
+            FFmpegAudioEncoder.Encode(AudioStream.Clone(), null, fileName, null, null);
         }
 
         internal void TransEncodeCallback(double progress)
@@ -232,10 +232,10 @@ namespace FFmpegCSharp.Editors
                     tran.Dispose();
                 }
             }
-            if (r_bakcTrans.Count > 0)
+            if (r_backTrans.Count > 0)
             {
-                var arr = r_bakcTrans.ToArray();
-                r_bakcTrans.Clear();
+                var arr = r_backTrans.ToArray();
+                r_backTrans.Clear();
                 foreach (IAudioTransaction tran in arr)
                 {
                     tran.Dispose();
