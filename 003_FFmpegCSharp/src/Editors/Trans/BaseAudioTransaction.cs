@@ -32,10 +32,10 @@ namespace FFmpegCSharp.Editors.Trans
             // redo does not re-encode.
             if (NewStream == null)
             {
-                var rateTempWavPath = context.Editor.GetTempAudioPath("wav");
+                var tempWavPath = context.Editor.GetTempAudioPath("wav");
                 // The stream from CreateNewStream is disposed once encoding ends. Only the WAV
                 // file on disk is kept, and it is reopened just below.
-                using (var aes = CreateNewStream())
+                using (var editedStream = CreateNewStream())
                 {
                     var setting = new FFmpegAudioEncodeSettings
                     {
@@ -44,9 +44,9 @@ namespace FFmpegCSharp.Editors.Trans
                         SampleFormat = context.Editor.SampleFormat,
                         BitRate = context.Editor.BitRate
                     };
-                    FFmpegAudioEncoder.Encode(aes, setting, rateTempWavPath, context.Editor.TransEncodeCallback);
+                    FFmpegAudioEncoder.Encode(editedStream, setting, tempWavPath, context.Editor.TransEncodeCallback);
                 }
-                NewStream = new FFmpegAudioDecodeStream(rateTempWavPath);
+                NewStream = new FFmpegAudioDecodeStream(tempWavPath);
             }
 
             // Callers always receive clones, so the cached streams stay owned by this transaction

@@ -46,8 +46,7 @@ namespace FFmpegCSharp.Editors.Trans
                 inputStreams.Add(new FFmpegAudioCutStream(OldStream.Clone(), InsertTime, OldStream.TotalTime));
             }
 
-            FFmpegAudioConcatStream input = new FFmpegAudioConcatStream(inputStreams);
-            return input;
+            return new FFmpegAudioConcatStream(inputStreams);
         }
     }
 }

@@ -48,8 +48,7 @@ namespace FFmpegCSharp.Editors.Trans
                 inputStreams.Add(new FFmpegAudioCutStream(OldStream.Clone(), EndTime, OldStream.TotalTime));
             }
 
-            FFmpegAudioConcatStream input = new FFmpegAudioConcatStream(inputStreams);
-            return input;
+            return new FFmpegAudioConcatStream(inputStreams);
         }
     }
 }
