@@ -16,7 +16,7 @@ namespace FFmpegCSharp.Streams
             {
                 for (int i = 0; i < SourceStreams.Length; i++)
                 {
-                    if ((SourceStreams[i]).Position < (SourceStreams[i]).Length)
+                    if (SourceStreams[i].Position < SourceStreams[i].Length)
                     {
                         return i;
                     }
@@ -51,9 +51,9 @@ namespace FFmpegCSharp.Streams
                     long current = value;
                     foreach (var stream in SourceStreams)
                     {
-                        long disPosition = Math.Min(current, stream.Length);
-                        current -= disPosition;
-                        stream.Position = disPosition;
+                        long streamPosition = Math.Min(current, stream.Length);
+                        current -= streamPosition;
+                        stream.Position = streamPosition;
                     }
                 }
             }
@@ -109,28 +109,28 @@ namespace FFmpegCSharp.Streams
         {
             lock (r_lock_obj)
             {
-                int totalReaded = 0;
+                int totalRead = 0;
                 while (true)
                 {
-                    while (totalReaded < count)
+                    while (totalRead < count)
                     {
                         FFmpegAudioStream stream = CurrentSourceStream;
-                        int disLength = (int)Math.Min(count - totalReaded, stream.Length - stream.Position);
-                        int readed = stream.Read(buffer, offset + totalReaded, disLength);
-                        if (readed == 0)
+                        int toRead = (int)Math.Min(count - totalRead, stream.Length - stream.Position);
+                        int bytesRead = stream.Read(buffer, offset + totalRead, toRead);
+                        if (bytesRead == 0)
                         {
                             break;
                         }
-                        totalReaded += readed;
+                        totalRead += bytesRead;
                     }
                     FFmpegAudioStream last = CurrentSourceStream;
-                    if (totalReaded != 0 || (last).Position >= (last).Length)
+                    if (totalRead != 0 || last.Position >= last.Length)
                     {
                         break;
                     }
-                    (last).Position = (last).Length;
+                    last.Position = last.Length;
                 }
-                return totalReaded;
+                return totalRead;
             }
         }
 

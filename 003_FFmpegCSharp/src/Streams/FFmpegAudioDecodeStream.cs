@@ -77,13 +77,13 @@ namespace FFmpegCSharp.Streams
             {
                 _naudioOutputSampleRate = sampleRate;
                 _naudioOutputChannels = Math.Min(channels == null ? _decoder.OutputChannels : (int)channels, 2);
-                GetOutputFormat(sampleFormat == null ? _decoder.SampleFormat : (AVSampleFormat)sampleFormat, out _naudioOutputSampleFormat, out WaveFormatEncoding waveFormat);
+                GetOutputFormat(sampleFormat == null ? _decoder.SampleFormat : (AVSampleFormat)sampleFormat, out _naudioOutputSampleFormat, out WaveFormatEncoding encoding);
 
                 _decoderSettings.OutputSampleRate = _naudioOutputSampleRate;
                 _decoderSettings.OutputChannels = _naudioOutputChannels;
                 _decoderSettings.OutputSampleFormat = _naudioOutputSampleFormat;
                 _decoder.SetOutputFormat(_decoderSettings);
-                _waveFormat = WaveFormat.CreateCustomFormat(waveFormat, _decoder.OutputSampleRate, _decoder.OutputChannels, _decoder.OutputAverageBytesPerSecond, _decoder.OutputBlockAlign, _decoder.OutputBitsPerSample);
+                _waveFormat = WaveFormat.CreateCustomFormat(encoding, _decoder.OutputSampleRate, _decoder.OutputChannels, _decoder.OutputAverageBytesPerSecond, _decoder.OutputBlockAlign, _decoder.OutputBitsPerSample);
             }
         }
 
@@ -106,8 +106,8 @@ namespace FFmpegCSharp.Streams
             lock (r_lock_obj)
             {
                 SetOutputFormatToNAudio(_naudioOutputSampleRate, _naudioOutputChannels, _naudioOutputSampleFormat);
-                int totalReaded = 0;
-                while (totalReaded < count)
+                int totalRead = 0;
+                while (totalRead < count)
                 {
                     if (_outputBufferIndex >= _outputBufferSize || Position != _lastReadPosition)
                     {
@@ -123,14 +123,14 @@ namespace FFmpegCSharp.Streams
                         _outputBuffer = _audioFrame.Buffer;
                     }
 
-                    int currentCopyLength = Math.Min(count - totalReaded, _outputBufferSize - _outputBufferIndex);
-                    Buffer.BlockCopy(_outputBuffer, _outputBufferIndex, buffer, offset + totalReaded, currentCopyLength);
-                    totalReaded += currentCopyLength;
+                    int currentCopyLength = Math.Min(count - totalRead, _outputBufferSize - _outputBufferIndex);
+                    Buffer.BlockCopy(_outputBuffer, _outputBufferIndex, buffer, offset + totalRead, currentCopyLength);
+                    totalRead += currentCopyLength;
                     _outputBufferIndex += currentCopyLength;
                 }
-                SetPositionNotSeek(Position + totalReaded);
+                SetPositionNotSeek(Position + totalRead);
                 _lastReadPosition = Position;
-                return totalReaded;
+                return totalRead;
             }
         }
 
