@@ -10,7 +10,7 @@ namespace FFmpegCSharp.Codec
         {
         }
 
-        public FFmpegAudioDecodeException(string mesage) : base(mesage)
+        public FFmpegAudioDecodeException(string message) : base(message)
         {
         }
     }

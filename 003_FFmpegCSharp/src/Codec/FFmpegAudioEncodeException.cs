@@ -10,7 +10,7 @@ namespace FFmpegCSharp.Codec
         {
         }
 
-        public FFmpegAudioEncodeException(string mesage) : base(mesage)
+        public FFmpegAudioEncodeException(string message) : base(message)
         {
         }
     }
